@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Core.Analytics;
-using EvrarioObjects.Player;
+using static EvrarioObjects.Player;
 
 #if UNITY_ANDROID || UNITY_EDITOR
 #endif

@@ -59,7 +59,7 @@ public class PopupSettings : PopupBase
 	/// </summary>
 	private void PurchasesRestored(EvrarioObjects.Product product, Evrario.Market.ProductManager.PurchaseResult result)
 	{
-		if (result == ProductManager.PurchaseResult.Success)
+		if (result == ProductManager.PurchaseResult.SUCCESS)
 		{
 			m_restorePurchasesButtonObject.gameObject.SetActive(false);
 

@@ -8,6 +8,7 @@ using EvrarioObjects;
 using EvrarioServer;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using Product = EvrarioObjects.Product;
 
 namespace Evrario.Market
 {
