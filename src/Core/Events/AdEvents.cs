@@ -1,0 +1,102 @@
+namespace Core.Events
+{
+	/// <summary>
+	/// Static event hub for ads. Each Send method checks for null so that raising an event with no
+	/// subscribers does nothing.
+	/// </summary>
+	public static class AdEvents
+	{
+		public delegate void AdEvent();
+		public delegate void AdAvailabilityEvent(bool available);
+
+		/// <summary>
+		/// An interstitial or rewarded ad is about to show.
+		/// </summary>
+		public static event AdEvent AdStartedShow;
+		public static void SendAdStartedShowEvent()
+		{
+			if (AdStartedShow != null)
+			{
+				AdStartedShow();
+			}
+		}
+
+		/// <summary>
+		/// An interstitial or rewarded ad was closed.
+		/// </summary>
+		public static event AdEvent AdShown;
+		public static void SendAdShownEvent()
+		{
+			if (AdShown != null)
+			{
+				AdShown();
+			}
+		}
+
+		public static event AdEvent CrossPromotionAdStartedShow;
+		public static void SendCrossPromotionAdStartedShowEvent()
+		{
+			if (CrossPromotionAdStartedShow != null)
+			{
+				CrossPromotionAdStartedShow();
+			}
+		}
+
+		public static event AdEvent CrossPromotionAdShown;
+		public static void SendCrossPromotionAdShownEvent()
+		{
+			if (CrossPromotionAdShown != null)
+			{
+				CrossPromotionAdShown();
+			}
+		}
+
+		/// <summary>
+		/// Ads as a whole were turned on or off (off after the no-ads purchase).
+		/// </summary>
+		public static event AdAvailabilityEvent AdsAvailable;
+		public static void SendAdsAvailableEvent(bool available)
+		{
+			if (AdsAvailable != null)
+			{
+				AdsAvailable(available);
+			}
+		}
+
+		public static event AdAvailabilityEvent InterstitialAdAvailability;
+		public static void SendInterstitialAdAvailabilityEvent(bool available)
+		{
+			if (InterstitialAdAvailability != null)
+			{
+				InterstitialAdAvailability(available);
+			}
+		}
+
+		public static event AdEvent InterstitialAdShown;
+		public static void SendInterstitialAdShownEvent()
+		{
+			if (InterstitialAdShown != null)
+			{
+				InterstitialAdShown();
+			}
+		}
+
+		public static event AdEvent RewardAdShown;
+		public static void SendRewardAdShownEvent()
+		{
+			if (RewardAdShown != null)
+			{
+				RewardAdShown();
+			}
+		}
+
+		public static event AdAvailabilityEvent RewardAdAvailability;
+		public static void SendRewardAdAvailabilityEvent(bool available)
+		{
+			if (RewardAdAvailability != null)
+			{
+				RewardAdAvailability(available);
+			}
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Core.Utils;
+
+namespace Core.XP
+{
+	/// <summary>
+	/// Experience manager; the game only touches it at boot.
+	/// </summary>
+	public class XPManager : MonoSingleton<XPManager>
+	{
+		protected override void Init()
+		{
+		}
+	}
+}

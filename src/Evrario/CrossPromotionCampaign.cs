@@ -1,0 +1,16 @@
+namespace Evrario
+{
+	/// <summary>
+	/// One cross-promotion campaign as the server lists it: another app to advertise, in the
+	/// slots named by locations (CrossPromotionLocations values).
+	/// </summary>
+	[System.Serializable]
+	public class CrossPromotionCampaign
+	{
+		public string objectID;
+		public string[] locations;
+		public string imageURL;
+		public string targetURL;
+		public string appName;
+	}
+}

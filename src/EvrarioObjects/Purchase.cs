@@ -1,0 +1,16 @@
+using System;
+
+namespace EvrarioObjects
+{
+	/// <summary>
+	/// A purchase the server verified.
+	/// </summary>
+	[Serializable]
+	public class Purchase
+	{
+		public string objectID;
+		public string productCode;
+		public string transactionId;
+		public bool restore;
+	}
+}

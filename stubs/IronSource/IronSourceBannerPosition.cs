@@ -1,0 +1,7 @@
+// Stand-in for the ad network SDK's banner position.
+
+public enum IronSourceBannerPosition
+{
+	TOP = 1,
+	BOTTOM = 2
+}
