@@ -161,7 +161,7 @@ public class PowerUps : BaseBehaviour
 		}
 		else
 		{
-			float timeAway = GetSecondsAway();
+			int timeAway = GetSecondsAway();
 			for (int i = 0; i < m_bars.Count; i++)
 			{
 				// A bar left at zero or below ends on its next update.
@@ -172,11 +172,11 @@ public class PowerUps : BaseBehaviour
 
 	private void RestoreBars(List<ScriptablePowerUp> powerUps)
 	{
-		float timeAway = GetSecondsAway();
+		int timeAway = GetSecondsAway();
 		for (int i = 0; i < powerUps.Count; i++)
 		{
 			string type = powerUps[i].type.ToString();
-			float remaining = SaveDataManager.GetInt(BucketGameplay.POWER_UP_TIME_REMAINING, type, 0) - timeAway;
+			int remaining = SaveDataManager.GetInt(BucketGameplay.POWER_UP_TIME_REMAINING, type, 0) - timeAway;
 			if (remaining > 0)
 			{
 				PowerUpBar bar = CreateBar(powerUps[i]);
@@ -186,9 +186,12 @@ public class PowerUps : BaseBehaviour
 		}
 	}
 
-	private float GetSecondsAway()
+	/// <summary>
+	/// Whole seconds since the last pause, as the bars' times are saved in whole seconds.
+	/// </summary>
+	private int GetSecondsAway()
 	{
 		long now = Date.GetEpochTimeMills();
-		return (now - SaveDataManager.GetLong(BucketGameplay.SUSPEND_TIMESTAMP_POWER, now)) / 1000f;
+		return (int)((now - SaveDataManager.GetLong(BucketGameplay.SUSPEND_TIMESTAMP_POWER, now)) / 1000);
 	}
 }

@@ -59,7 +59,13 @@ namespace EvrarioServer
 				m_authDetails = new AuthDetailsData();
 			}
 
+			// A new install starts from the cache shipped with the game, so cached replies (the
+			// upgrade list) are there before the first request returns.
 			string cacheJson = PlayerPrefs.GetString(CACHE_PREFS_KEY, string.Empty);
+			if (string.IsNullOrEmpty(cacheJson))
+			{
+				cacheJson = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Server", "DefaultCache.json"));
+			}
 			if (!string.IsNullOrEmpty(cacheJson))
 			{
 				CacheData data = JsonUtility.FromJson<CacheData>(cacheJson);

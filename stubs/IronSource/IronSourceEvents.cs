@@ -5,6 +5,7 @@
 using System;
 using UnityEngine;
 
+#pragma warning disable CS0067 // clicks and banner screens never happen in the stand-in
 public class IronSourceEvents : MonoBehaviour
 {
 	// Interstitial
