@@ -104,6 +104,11 @@ public class GameScene
 		StandIn.Set(s.Gameplay, "m_cannonUpgrade", s.CannonUpgrade);
 		StandIn.Set(s.Gameplay, "m_ballSize", ballSize);
 		StandIn.Set(s.Gameplay, "m_ballPower", ballPower);
+		foreach (System.Type boost in new[] { typeof(DoubleFire), typeof(DoubleProfit), typeof(DoubleDamage), typeof(BiggerBalls), typeof(BouncyBalls) })
+			s.PowerUps.gameObject.AddComponent(boost);
+		MakeItRain rain = s.PowerUps.gameObject.AddComponent<MakeItRain>();
+		StandIn.Set(rain, "m_gameplay", s.Gameplay);
+		StandIn.Set(rain, "m_cannons", s.Cannons);
 		s.FireButton = Child<Button>(game, "FireButton");
 		s.FireButton.onClick.AddListener(s.Gameplay.SpawnBallPressed);
 

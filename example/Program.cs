@@ -37,6 +37,8 @@ public static class Program
 		StandIn.Steps(120);
 		Console.WriteLine("collected: kitty " + scene.Kitty.GetKittyAmount() + ", cash " + scene.Kitty.GetCashAmount());
 
+		// The session is reported only past a second after launch.
+		System.Threading.Thread.Sleep(1100);
 		StandIn.Pause(true);
 		StandIn.Steps(5);
 		StandIn.Pause(false);

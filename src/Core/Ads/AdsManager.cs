@@ -779,6 +779,8 @@ public class AdsManager : MonoSingleton<AdsManager>
 		private void RewardedVideoAdShowFailedEvent(IronSourceError error)
 		{
 			Dispatcher.SendEvent("ad_reward_failed", new Dispatcher.Param("location", m_currentAdRewardLocation), new Dispatcher.Param("message", error.getErrorCode() + error.getDescription()));
+			OnAdFinished();
+			AdEvents.SendAdShownEvent();
 			if (m_userRequestedVideoCallback != null)
 			{
 				if(error.getErrorCode() == ERROR_CODE_NO_INTERNET)

@@ -35,12 +35,14 @@ namespace Core.Audio
 		}
 
 		/// <summary>
-		/// Nothing fades here (there is no sound output), so the two fade flags change nothing.
+		/// The ads pass save false, so muting for an ad never changes the player's saved choice; the
+		/// third flag (a fade) has nothing to fade here.
 		/// </summary>
-		public void SetAudioEnable(bool enable, bool fadeMusic = false, bool fadeEffects = false)
+		public void SetAudioEnable(bool enable, bool save = true, bool fade = false)
 		{
 			m_audioEnabled = enable;
-			PlayerPrefs.SetInt(AUDIO_ENABLED_KEY, enable ? 1 : 0);
+			if (save)
+				PlayerPrefs.SetInt(AUDIO_ENABLED_KEY, enable ? 1 : 0);
 		}
 
 		/// <summary>
