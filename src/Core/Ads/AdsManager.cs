@@ -100,6 +100,7 @@ public class AdsManager : MonoSingleton<AdsManager>
 		private bool m_bannerLoadingOrShowing;
 		private bool m_bannerLoaded;
 		private float m_adReloadTime = 5f;
+		private IEnumerator m_bannerWait;
 		private const float AD_RELOAD_WAIT_TIME = 5f;
 
 		private bool m_adsEnabled = true;
@@ -500,8 +501,8 @@ public class AdsManager : MonoSingleton<AdsManager>
 		private void FailedLoadBanner()
 		{
 			m_bannerLoadingOrShowing = false;
-			StopCoroutine(WaitLoadBanner());
-			StartCoroutine(WaitLoadBanner());
+			if (m_bannerWait != null) StopCoroutine(m_bannerWait);
+			StartCoroutine(m_bannerWait = WaitLoadBanner());
 		}
 
 		#region Coroutines
