@@ -121,8 +121,12 @@ public class GameScene
 		s.Kitty = Child<Kitty>(s.Canvas.gameObject, "Kitty");
 		foreach (string text in new[] { "m_collectUI", "m_kittyAmountUI", "m_removeKittyAmountUI", "m_cashUI", "m_multiplierAmount" })
 			StandIn.Set(s.Kitty, text, Child<Text>(s.Kitty.gameObject, text));
-		foreach (string animator in new[] { "m_coinCollect", "m_animator", "m_purchaseFeedback" })
+		foreach (string animator in new[] { "m_coinCollect", "m_animator" })
 			StandIn.Set(s.Kitty, animator, Child<UIAnimator>(s.Kitty.gameObject, animator));
+		// The purchase feedback rests hidden until a purchase without the cash shows it.
+		UIAnimator purchaseFeedback = Child<UIAnimator>(s.Kitty.gameObject, "m_purchaseFeedback");
+		purchaseFeedback.gameObject.SetActive(false);
+		StandIn.Set(s.Kitty, "m_purchaseFeedback", purchaseFeedback);
 		StandIn.Set(s.Kitty, "m_spendParticles", Child<ParticleSystem>(s.Kitty.gameObject, "SpendParticles"));
 		StandIn.Set(s.Kitty, "m_collectParticles", Child<ParticleSystem>(s.Kitty.gameObject, "CollectParticles"));
 		StandIn.Set(s.Kitty, "m_cashMultiplierActive", Child(s.Kitty.gameObject, "CashMultiplier"));
