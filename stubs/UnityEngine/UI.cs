@@ -6,9 +6,14 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	[System.Serializable]
 	public class UnityEvent
 	{
 		private readonly List<UnityAction> m_listeners = new List<UnityAction>();
+		/// <summary>The calls a prefab or scene wires, as "Type.Method": each runs on the nearest component of
+		/// that type on the event's object or above it.</summary>
+		[SerializeField] private List<string> m_calls = new List<string>();
+		internal Component m_owner;
 
 		public void AddListener(UnityAction call) { m_listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
@@ -16,6 +21,22 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			foreach (string call in m_calls)
+			{
+				int dot = call.LastIndexOf('.');
+				System.Type type = Resources.ResolveType(call.Substring(0, dot));
+				Transform t = m_owner != null ? m_owner.transform : null;
+				while (t != null && t.gameObject.GetComponent(type) == null)
+				{
+					t = t.parent;
+				}
+				if (t == null)
+				{
+					throw new System.InvalidOperationException("No " + type.Name + " above the object for the call " + call);
+				}
+				type.GetMethod(call.Substring(dot + 1), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null)
+					.Invoke(t.gameObject.GetComponent(type), System.Reflection.BindingFlags.DoNotWrapExceptions, null, null, null);
+			}
 			foreach (UnityAction call in m_listeners.ToArray())
 			{
 				call();
@@ -94,13 +115,14 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent
 		{
 		}
 
-		private ButtonClickedEvent m_onClick = new ButtonClickedEvent();
+		[SerializeField] private ButtonClickedEvent m_onClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get { return m_onClick; } set { m_onClick = value; } }
+		public ButtonClickedEvent onClick { get { m_onClick.m_owner = this; return m_onClick; } set { m_onClick = value; } }
 	}
 
 	public class ScrollRect : MonoBehaviour
