@@ -80,12 +80,14 @@ public class GameScene
 		ScrollRect upgradesScroll = s.Upgrades.gameObject.AddComponent<ScrollRect>();
 		StandIn.Set(s.Upgrades, "m_cellPrefab", Resources.Load<UpgradeCell>("Prefabs/UpgradeCell"));
 		StandIn.Set(s.Upgrades, "m_upgrades", Resources.LoadAll<ScriptableUpgrade>("Upgrades"));
-		StandIn.Set(s.Upgrades, "m_contents", Child<RectTransform>(s.Upgrades.gameObject, "Contents"));
+		upgradesScroll.content = Child<RectTransform>(s.Upgrades.gameObject, "Contents");
+		StandIn.Set(s.Upgrades, "m_contents", upgradesScroll.content);
 
 		s.PowerUps = Child<PowerUps>(shop, "PowerUps");
 		ScrollRect powerUpsScroll = s.PowerUps.gameObject.AddComponent<ScrollRect>();
 		StandIn.Set(s.PowerUps, "m_cellPrefab", Resources.Load<PowerUpCell>("Prefabs/PowerUpCell"));
-		StandIn.Set(s.PowerUps, "m_cellContainer", Child<RectTransform>(s.PowerUps.gameObject, "Cells"));
+		powerUpsScroll.content = Child<RectTransform>(s.PowerUps.gameObject, "Cells");
+		StandIn.Set(s.PowerUps, "m_cellContainer", powerUpsScroll.content);
 		StandIn.Set(s.PowerUps, "m_barPrefab", Resources.Load<PowerUpBar>("Prefabs/PowerUpBar"));
 		StandIn.Set(s.PowerUps, "m_barContainer", Child<RectTransform>(game, "PowerUpBars"));
 
@@ -179,6 +181,7 @@ public class GameScene
 		for (int i = 0; i < tuts.Length; i++)
 			tuts[i] = Child(s.Ftue.gameObject, "Tutorial" + i);
 		StandIn.Set(s.Ftue, "m_tuts", tuts);
+		Child<Button>(tuts[5], "Blocker").onClick.AddListener(s.Ftue.OnFTUEBlockerPressed);
 		UIAnimator hand = Child<UIAnimator>(s.Ftue.gameObject, "Hand");
 		StandIn.Set(s.Ftue, "m_hand", hand);
 		StandIn.Set(s.Ftue, "m_handTransform", (RectTransform)hand.transform);

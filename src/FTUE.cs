@@ -110,6 +110,7 @@ public class FTUE : MonoSingleton<FTUE>
             m_tuts[i].SetActive(false);
         }
         StopAllCoroutines();
+        m_passiveTutorialActive = false;
         m_hand.gameObject.SetActive(false);
         // Cheapest upgrade must be known before Update compares cash against it.
         HandleUpdatedUpgrades();
