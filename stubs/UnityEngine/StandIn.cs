@@ -109,13 +109,49 @@ namespace UnityEngine
 		public static void Restart()
 		{
 			Quit();
+			TakeStaticsSnapshot();
 			Engine.Clear();
 			DropDeadSubscriptions();
+			foreach (KeyValuePair<FieldInfo, object> field in s_statics)
+			{
+				field.Key.SetValue(null, field.Value);
+			}
 			s_scheduled.Clear();
 			Input.s_pressed.Clear();
 			Resources.ClearCache();
 			UnityEngine.Time.timeScale = 1f;
 			Facebook.Unity.FB.Relaunch();
+		}
+
+		private static List<KeyValuePair<FieldInfo, object>> s_statics;
+
+		/// <summary>A new launch starts the game's static numbers, flags and strings from their first values: they are
+		/// read once, from the program's assemblies that use the engine, before the first launch ends.</summary>
+		static void TakeStaticsSnapshot()
+		{
+			if (s_statics != null)
+				return;
+			s_statics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+			{
+				Assembly assembly;
+				try { assembly = Assembly.LoadFrom(dll); } catch (Exception) { continue; }
+				if (!Array.Exists(assembly.GetReferencedAssemblies(), a => a.Name == typeof(StandIn).Assembly.GetName().Name))
+					continue;
+				Type[] types;
+				try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type type in types)
+				{
+					if (type == null || type.ContainsGenericParameters)
+						continue;
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						Type t = field.FieldType;
+						if (!field.IsLiteral && !field.IsInitOnly && (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)))
+							s_statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+					}
+				}
+			}
 		}
 
 		/// <summary>A new launch starts with no static event subscription of the last launch's objects: every
