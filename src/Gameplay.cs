@@ -247,7 +247,8 @@ public class Gameplay : BaseBehaviour
 
 	private void NewLevel()
 	{
-		CreatePins();
+		if(m_pins.Count == 0)
+			CreatePins();
 	}
 
 	/// <summary>

@@ -134,6 +134,7 @@ public class Kitty : MonoSingleton<Kitty>
 	public void Reset()
 	{
 		StartCoroutine(CountUpCoins(m_cash, false, 0, true));
+		SetKittyString(0);
 		m_kitty = 0;
 		m_cash = 0;
 	}
