@@ -9,7 +9,7 @@ public class PowerUpTests
 	[Fact]
 	public void APowerUpCellPressGrantsItsBoostUntilItsBarRunsOut()
 	{
-		GameScene s = Scenes.Fresh();
+		GameScene s = Launch();
 		s.PowerUpsButton.onClick.Invoke();
 		Assert.Equal(1, Fire(s));
 		Assert.Equal(1UL, Hit(s));
@@ -32,7 +32,7 @@ public class PowerUpTests
 	[Fact]
 	public void GrantingARunningPowerUpAgainAddsTimeToItsOneBar()
 	{
-		GameScene s = Scenes.Fresh();
+		GameScene s = Launch();
 		Press(s, ScriptablePowerUp.Type.DOUBLE_PROFIT);
 		StandIn.Steps(20, 1f);
 		Assert.Equal(99, Bar(s).GetRemainingTime());
@@ -46,7 +46,7 @@ public class PowerUpTests
 	[Fact]
 	public void BarsStopCountingWhileAnAdShows()
 	{
-		GameScene s = Scenes.Fresh();
+		GameScene s = Launch();
 		Press(s, ScriptablePowerUp.Type.DOUBLE_PROFIT);
 		PowerUpBar bar = Bar(s);
 		int before = bar.GetRemainingTime();
@@ -67,7 +67,7 @@ public class PowerUpTests
 	[Fact]
 	public void BarsKeepTheirTimeLessTheTimeAwayOverAPauseAndARelaunch()
 	{
-		GameScene s = Scenes.Fresh();
+		GameScene s = Launch();
 		Press(s, ScriptablePowerUp.Type.DOUBLE_PROFIT);
 		int before = Bar(s).GetRemainingTime();
 
@@ -83,6 +83,16 @@ public class PowerUpTests
 		Assert.Equal(ScriptablePowerUp.Type.DOUBLE_PROFIT, Bar(s).GetPowerUpType());
 		Assert.InRange(Bar(s).GetRemainingTime(), left - 1, left);
 		Assert.Equal("2", Field<Text>(s.Kitty, "m_multiplierAmount").text);
+	}
+
+	/// <summary>A new install with the full tutorial, which takes over the tabs, switched off on the server.</summary>
+	private static GameScene Launch()
+	{
+		StandIn.Reset();
+		GameServer.Backend.Settings["gameplaySettings"]["tutorialSettings"]["fullTutorial"] = false;
+		GameScene s = GameScene.Build();
+		StandIn.Steps(10);
+		return s;
 	}
 
 	private static PowerUpCell Cell(GameScene s, ScriptablePowerUp.Type type)
