@@ -1,9 +1,7 @@
-using Core.Utils;
-
 /// <summary>
 /// The bigger balls power-up: balls spawned while it runs are twice the size.
 /// </summary>
-public class BiggerBalls : BaseBehaviour
+public class BiggerBalls : PowerUpEffect
 {
 	private static bool s_active;
 
@@ -12,24 +10,13 @@ public class BiggerBalls : BaseBehaviour
 		return s_active ? 2f : 1f;
 	}
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.BIGGER_BALLS;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-		s_active = false;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.BIGGER_BALLS)
-		{
-			s_active = active;
-		}
+		s_active = active;
 	}
 }

@@ -1,9 +1,7 @@
-using Core.Utils;
-
 /// <summary>
 /// The bouncy balls power-up: while it runs a ball leaves each hit half as fast again.
 /// </summary>
-public class BouncyBalls : BaseBehaviour
+public class BouncyBalls : PowerUpEffect
 {
 	private static bool s_active;
 
@@ -12,24 +10,13 @@ public class BouncyBalls : BaseBehaviour
 		return s_active ? 1.5f : 1f;
 	}
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.BOUNCY_BALLS;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-		s_active = false;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.BOUNCY_BALLS)
-		{
-			s_active = active;
-		}
+		s_active = active;
 	}
 }

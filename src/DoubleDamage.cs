@@ -1,9 +1,7 @@
-using Core.Utils;
-
 /// <summary>
-/// The double damage power-up: balls deal twice the damage while it runs.
+/// The double damage power-up: hits deal twice the damage while it runs.
 /// </summary>
-public class DoubleDamage : BaseBehaviour
+public class DoubleDamage : PowerUpEffect
 {
 	private static bool s_active;
 
@@ -12,24 +10,13 @@ public class DoubleDamage : BaseBehaviour
 		return s_active ? 2 : 1;
 	}
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.DOUBLE_DAMAGE;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-		s_active = false;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.DOUBLE_DAMAGE)
-		{
-			s_active = active;
-		}
+		s_active = active;
 	}
 }

@@ -1,9 +1,7 @@
-using Core.Utils;
-
 /// <summary>
 /// The double fire power-up: twice the balls a shot while it runs.
 /// </summary>
-public class DoubleFire : BaseBehaviour
+public class DoubleFire : PowerUpEffect
 {
 	private static bool s_active;
 
@@ -12,24 +10,13 @@ public class DoubleFire : BaseBehaviour
 		return s_active ? 2 : 1;
 	}
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.DOUBLE_FIRE;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-		s_active = false;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.DOUBLE_FIRE)
-		{
-			s_active = active;
-		}
+		s_active = active;
 	}
 }

@@ -3,7 +3,7 @@ using Core.Utils;
 /// <summary>
 /// The double profit power-up: hits pay twice while it runs, and the kitty's multiplier shows it.
 /// </summary>
-public class DoubleProfit : BaseBehaviour
+public class DoubleProfit : PowerUpEffect
 {
 	private static bool s_active;
 
@@ -12,25 +12,14 @@ public class DoubleProfit : BaseBehaviour
 		return s_active ? 2 : 1;
 	}
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.DOUBLE_PROFIT;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-		s_active = false;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.DOUBLE_PROFIT)
-		{
-			s_active = active;
-			MonoSingleton<Kitty>.Instance.SetMultiplierGraphic();
-		}
+		s_active = active;
+		MonoSingleton<Kitty>.Instance.SetMultiplierGraphic();
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The make it rain power-up: while it runs every active cannon fires once a second.
 /// </summary>
-public class MakeItRain : BaseBehaviour
+public class MakeItRain : PowerUpEffect
 {
 	private const float RAIN_INTERVAL = 1f;
 
@@ -16,24 +16,14 @@ public class MakeItRain : BaseBehaviour
 	private bool m_active;
 	private float m_timer;
 
-	protected override void Awake()
+	protected override ScriptablePowerUp.Type GetPowerUpType()
 	{
-		base.Awake();
-		GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
+		return ScriptablePowerUp.Type.MAKE_IT_RAIN;
 	}
 
-	protected override void OnDestroy()
+	protected override void Activate(bool active)
 	{
-		base.OnDestroy();
-		GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
-	}
-
-	private void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)
-	{
-		if (type == ScriptablePowerUp.Type.MAKE_IT_RAIN)
-		{
-			m_active = active;
-		}
+		m_active = active;
 	}
 
 	protected override void Update()
