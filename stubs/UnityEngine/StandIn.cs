@@ -125,18 +125,15 @@ namespace UnityEngine
 
 		private static List<KeyValuePair<FieldInfo, object>> s_statics;
 
-		/// <summary>A new launch starts the game's static numbers, flags and strings from their first values: they are
-		/// read once, from the program's assemblies that use the engine, before the first launch ends.</summary>
-		static void TakeStaticsSnapshot()
+		/// <summary>The writable static fields of the stand-ins and of the program's assemblies that use them.</summary>
+		static IEnumerable<FieldInfo> ProgramStatics(bool withStandIns)
 		{
-			if (s_statics != null)
-				return;
-			s_statics = new List<KeyValuePair<FieldInfo, object>>();
+			Assembly standIns = typeof(StandIn).Assembly;
 			foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
 			{
 				Assembly assembly;
 				try { assembly = Assembly.LoadFrom(dll); } catch (Exception) { continue; }
-				if (!Array.Exists(assembly.GetReferencedAssemblies(), a => a.Name == typeof(StandIn).Assembly.GetName().Name))
+				if (assembly == standIns ? !withStandIns : !Array.Exists(assembly.GetReferencedAssemblies(), a => a.Name == standIns.GetName().Name))
 					continue;
 				Type[] types;
 				try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
@@ -146,45 +143,44 @@ namespace UnityEngine
 						continue;
 					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						Type t = field.FieldType;
-						if (!field.IsLiteral && !field.IsInitOnly && (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)))
-							s_statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+						if (!field.IsLiteral && !field.IsInitOnly)
+							yield return field;
 					}
 				}
 			}
 		}
 
+		/// <summary>A new launch starts the game's static numbers, flags and strings from their first values: they are
+		/// read once, before the first launch ends.</summary>
+		static void TakeStaticsSnapshot()
+		{
+			if (s_statics != null)
+				return;
+			s_statics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (FieldInfo field in ProgramStatics(false))
+			{
+				Type t = field.FieldType;
+				if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal))
+					s_statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+			}
+		}
+
 		/// <summary>A new launch starts with no static event subscription of the last launch's objects: every
-		/// static delegate field outside the framework loses the handlers whose target was a scene object.</summary>
+		/// static delegate loses the handlers whose target was a scene object.</summary>
 		static void DropDeadSubscriptions()
 		{
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (FieldInfo field in ProgramStatics(true))
 			{
-				string name = assembly.GetName().Name;
-				if (assembly.IsDynamic || name.StartsWith("System") || name.StartsWith("Microsoft") || name.StartsWith("xunit"))
+				Delegate handlers = field.GetValue(null) as Delegate;
+				if (handlers == null)
 					continue;
-				Type[] types;
-				try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type type in types)
+				Delegate kept = null;
+				foreach (Delegate handler in handlers.GetInvocationList())
 				{
-					if (type == null || type.ContainsGenericParameters)
-						continue;
-					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!typeof(Delegate).IsAssignableFrom(field.FieldType) || field.IsLiteral || field.IsInitOnly)
-							continue;
-						Delegate handlers = field.GetValue(null) as Delegate;
-						if (handlers == null)
-							continue;
-						Delegate kept = null;
-						foreach (Delegate handler in handlers.GetInvocationList())
-						{
-							if (!(handler.Target is Object))
-								kept = Delegate.Combine(kept, handler);
-						}
-						field.SetValue(null, kept);
-					}
+					if (!(handler.Target is Object))
+						kept = Delegate.Combine(kept, handler);
 				}
+				field.SetValue(null, kept);
 			}
 		}
 
