@@ -39,6 +39,18 @@ public static class Program
 
 		// The session is reported only past a second after launch.
 		System.Threading.Thread.Sleep(1100);
+		// Buys the first upgrade the cash affords, through its cell's button.
+		foreach (UpgradeCell cell in scene.Upgrades.GetComponentsInChildren<UpgradeCell>())
+		{
+			if (cell.GetComponentInChildren<UnityEngine.UI.Button>().interactable)
+			{
+				cell.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+				Console.WriteLine("bought " + cell.GetUpgradeType() + ", cash " + scene.Kitty.GetCashAmount());
+				break;
+			}
+		}
+		StandIn.Steps(10);
+
 		StandIn.Pause(true);
 		StandIn.Steps(5);
 		StandIn.Pause(false);
