@@ -26,8 +26,12 @@ public static class Program
 		for (int hit = 0; hit < 1000 && scene.LevelManager.GetLevel() == startLevel; hit++)
 		{
 			Pin pin = scene.Pins.GetComponentInChildren<Pin>();
+			GameObject ball = scene.Balls.GetChild(0).gameObject;
 			if (pin != null)
-				pin.SendMessage("OnCollisionExit2D", new Collision2D(scene.Balls.GetChild(0).gameObject));
+			{
+				ball.SendMessage("OnCollisionEnter2D", new Collision2D(pin.gameObject));
+				pin.SendMessage("OnCollisionExit2D", new Collision2D(ball));
+			}
 			StandIn.Step();
 		}
 		StandIn.Steps(10);
