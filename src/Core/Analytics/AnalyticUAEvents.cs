@@ -54,7 +54,6 @@ namespace Core.Analytics
 			PlayerPrefs.SetString(COUNT_KEY_PREFIX + "time_spent_ms", spentMillis.ToString());
 
 			int minutes = (int)(spentMillis / MILLIS_PER_MINUTE);
-			PlayerPrefs.SetInt(COUNT_KEY_PREFIX + "time_spent", minutes);
 			TrySend("time_spent", minutes, TIME_SPENT_Y_MINUTES, TIME_SPENT_X_HOURS, "minutes");
 		}
 

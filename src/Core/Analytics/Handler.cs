@@ -39,7 +39,6 @@ namespace Core.Analytics
 		private static List<EventData> s_queue = new List<EventData>();
 		private static string s_playerId;
 		private static bool s_recordAnalytics = true;
-		private static bool s_listening;
 
 		/// <summary>
 		/// Starts a session for the player (null when none exists yet). A player created later is
@@ -51,11 +50,8 @@ namespace Core.Analytics
 			s_recordAnalytics = true;
 			s_queue.Clear();
 
-			if (!s_listening)
-			{
-				s_listening = true;
-				Evrario.Utils.EvrarioEvents.NewPlayer += HandleNewPlayer;
-			}
+			Evrario.Utils.EvrarioEvents.NewPlayer -= HandleNewPlayer;
+			Evrario.Utils.EvrarioEvents.NewPlayer += HandleNewPlayer;
 		}
 
 		private static void HandleNewPlayer(EvrarioObjects.Player player)
