@@ -46,6 +46,8 @@ public class GameScene
 		s.Canvas = Child<Canvas>(s.Root, "Canvas");
 		StandIn.Set(s.Bootstrap, "m_canvas", s.Canvas);
 
+		// The shop comes before the game, so Upgrades follows the prestige reset before Gameplay does.
+		GameObject shop = Child(s.Canvas.gameObject, "Shop");
 		GameObject game = Child(s.Canvas.gameObject, "Game");
 		s.Pins = Child<RectTransform>(game, "Pins");
 		s.Pins.sizeDelta = new Vector2(900, 1100);
@@ -75,7 +77,6 @@ public class GameScene
 		StandIn.Set(Child<BumperWidth>(game, "BumperWidth"), "m_bumpers", s.Bumpers);
 
 		// The shop: three tabs over the upgrades, power-ups and prestige lists.
-		GameObject shop = Child(s.Canvas.gameObject, "Shop");
 		s.Upgrades = Child<Upgrades>(shop, "Upgrades");
 		ScrollRect upgradesScroll = s.Upgrades.gameObject.AddComponent<ScrollRect>();
 		StandIn.Set(s.Upgrades, "m_cellPrefab", Resources.Load<UpgradeCell>("Prefabs/UpgradeCell"));

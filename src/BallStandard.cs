@@ -7,6 +7,8 @@ using UnityEngine;
 public class BallStandard : BaseBehaviour
 {
 	private Rigidbody2D m_rigidBody;
+	// The bounce multiplier already in the ball's speed, so a hit applies only its change.
+	private float m_bounce = 1f;
 
 	protected override void Awake()
 	{
@@ -31,6 +33,8 @@ public class BallStandard : BaseBehaviour
 		{
 			pin.PlayHitAnimation();
 		}
-		m_rigidBody.velocity *= BouncyBalls.GetBounceMultiplier();
+		float bounce = BouncyBalls.GetBounceMultiplier();
+		m_rigidBody.velocity *= bounce / m_bounce;
+		m_bounce = bounce;
 	}
 }

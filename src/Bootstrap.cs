@@ -181,8 +181,6 @@ public class Bootstrap : Core.Utils.MonoSingleton<Bootstrap>
     {
         if (paused)
         {
-            // Session length counts from launch, not from the last resume, so later pauses report
-            // the whole time since start.
             long timestamp = Date.GetEpochTimeMills();
             long sessionLength = timestamp - m_sessionLaunchedTime;
 
@@ -206,6 +204,7 @@ public class Bootstrap : Core.Utils.MonoSingleton<Bootstrap>
                 FB.ActivateApp();
             }
             // Runs on every resume, including the first focus after launch.
+            m_sessionLaunchedTime = Date.GetEpochTimeMills();
             AdsManager.Instance.LockScreen();
             AnalyticUAEvents.TryToSendEventYSessionsInXHours();
             AnalyticUAEvents.BeginYTimeSpentInXHours();

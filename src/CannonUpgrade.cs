@@ -32,9 +32,6 @@ public class CannonUpgrade : BaseUpgrade
                 for (int i = 0; i < m_cannons.Length; i++)
                 {
                     m_cannons[i].gameObject.SetActive(i < upgrade.parameters.amount);
-                    // Cannons get the movement upgrade from the last CANNON_MOVEMENT event; if
-                    // that event comes later, cannons keep the old value until the next CANNON
-                    // event.
                     m_cannons[i].SetUpgrade(m_movementUpgrade);
                 }
                 // Uses the event's level, not amount, as the count used for random picks.
@@ -42,6 +39,10 @@ public class CannonUpgrade : BaseUpgrade
                 break;
             case ScriptableUpgrade.Type.CANNON_MOVEMENT:
                 m_movementUpgrade = upgrade;
+                for (int i = 0; i < m_cannons.Length; i++)
+                {
+                    m_cannons[i].SetUpgrade(m_movementUpgrade);
+                }
                 break;
         }
     }

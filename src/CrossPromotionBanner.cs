@@ -40,6 +40,7 @@ public class CrossPromotionBanner : BaseBehaviour
 		s_banner = new GameObject("CrossPromotionBanner").AddComponent<CrossPromotionBanner>();
 		s_banner.m_campaign = campaign;
 		s_banner.m_finishCallback = finishCallback;
+		s_banner.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(s_banner.OnPressed);
 	}
 
 	private static void DestroyBanner()

@@ -247,8 +247,7 @@ public class Gameplay : BaseBehaviour
 
 	private void NewLevel()
 	{
-		if(m_pins.Count == 0)
-			CreatePins();
+		CreatePins();
 	}
 
 	/// <summary>
@@ -267,8 +266,6 @@ public class Gameplay : BaseBehaviour
 		{
 			Pin pin = Instantiate(m_pinPrefab, m_pinsTransform, false);
 			pin.Configure(this);
-			// The pin is added before it is placed, so the overlap check below also tests it
-			// against itself at its default local position.
 			m_pins.Add(pin);
 
 			// Inset by the radius so the whole pin stays inside the container rect.
@@ -307,7 +304,7 @@ public class Gameplay : BaseBehaviour
 
 				for(int j = 0; j < m_pins.Count; j++)
 				{
-					if((position - m_pins[j].transform.localPosition).magnitude < pin.GetRadius() + m_pins[j].GetRadius() + PEG_CLOSE_OFFSET)
+					if(m_pins[j] != pin && (position - m_pins[j].transform.localPosition).magnitude < pin.GetRadius() + m_pins[j].GetRadius() + PEG_CLOSE_OFFSET)
 					{
 						positionTaken = true;
 						break;

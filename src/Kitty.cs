@@ -85,9 +85,7 @@ public class Kitty : MonoSingleton<Kitty>
 		base.Start();
 
 		FalafelServerObjects.FalafelGameSettings settings = FalafelGameSettingsManager.Instance.GetGameSettings();
-		// Integer division of the millisecond timeout by 1000, stored in a timer that Update
-		// counts in milliseconds.
-		m_timer = settings.gameplaySettings.collectButtonTimeout / 1000;
+		m_timer = settings.gameplaySettings.collectButtonTimeout;
 
 		m_kitty = (ulong)SaveDataManager.GetLong("kitty_money");
 		m_cash = (ulong)SaveDataManager.GetLong("cash");
@@ -334,9 +332,7 @@ public class Kitty : MonoSingleton<Kitty>
 
 	public void SpendAmount(ulong amount)
 	{
-		// Only amounts strictly below the current cash are spent, so spending exactly all of it is
-		// refused silently.
-		if(amount < m_cash)
+		if(amount <= m_cash)
 		{
 			m_spendParticles.Play();
 

@@ -93,7 +93,7 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
                 playerAcquisition = m_player.GetOrganicAcquisition();
 
                 // Never seen one before, create it
-                if (m_player.acquisition == null)
+                if (playerAcquisition == null)
                 {
                     playerAcquisition = new Player.Acquisition();
                     playerAcquisition.status = m_conversionData.status;

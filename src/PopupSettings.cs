@@ -36,8 +36,6 @@ public class PopupSettings : PopupBase
 		GenerateCrossPromotion();
         // Snaps the toggle to the current audio state without the transition animation.
         m_toggleAnimator.PlayAnimation(MonoSingleton<AudioManager>.Instance.AudioEnabled ? ANIM_ON : ANIM_OFF);
-		// The restore button starts hidden each time the popup opens.
-		m_restorePurchasesButtonObject.gameObject.SetActive(false);
 	}
 
 	public void OnSoundToggle()

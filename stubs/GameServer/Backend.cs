@@ -49,9 +49,9 @@ namespace GameServer
 				case "player/get":
 					return WithPlayer(request, player => ReplyOne(player));
 				case "player/update":
-					return WithPlayer(request, player => UpdatePlayer(player, request));
+					return WithPlayer(request, player => UpdatePlayer(player, request, false));
 				case "player/update_token":
-					return WithPlayer(request, player => UpdatePlayer(player, request));
+					return WithPlayer(request, player => UpdatePlayer(player, request, true));
 				case "player/update_acquisition":
 					return WithPlayer(request, player => UpdateAcquisition(player, request));
 				case "products/get":
@@ -81,14 +81,13 @@ namespace GameServer
 			return ReplyOne(player);
 		}
 
-		private static string UpdatePlayer(Player player, JsonObject request)
+		/// <summary>Each update changes only its own field: the country, or the push token.</summary>
+		private static string UpdatePlayer(Player player, JsonObject request, bool token)
 		{
-			string country = (string)request["country"];
-			if (country != null)
-				player.country = country;
-			string token = (string)request["pushNotificationToken"];
-			if (token != null)
-				player.pushNotificationToken = token;
+			if (token)
+				player.pushNotificationToken = (string)request["pushNotificationToken"];
+			else
+				player.country = (string)request["country"];
 			return ReplyOne(player);
 		}
 

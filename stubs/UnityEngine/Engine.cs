@@ -156,7 +156,8 @@ namespace UnityEngine
 				return;
 			}
 			GameObject go = mb.m_gameObject;
-			if (go.m_inScene && go.activeInHierarchy && !mb.m_awoken)
+			bool awakeNow = go.m_inScene && go.activeInHierarchy && !mb.m_awoken;
+			if (awakeNow)
 			{
 				mb.m_awoken = true;
 				Message(mb, "Awake");
@@ -166,6 +167,11 @@ namespace UnityEngine
 			{
 				mb.m_enableSent = true;
 				Message(mb, "OnEnable");
+			}
+			if (awakeNow && !mb.m_destroyed)
+			{
+				// As the engine does when an object starts: the first focus, after Awake.
+				Message(mb, "OnApplicationPause", false);
 			}
 			else if (!live && mb.m_enableSent)
 			{

@@ -65,7 +65,7 @@ public class PrestigeTests
 		StandIn.Pause(true);
 		StandIn.Step();
 		Assert.Equal(new[] { "10", "10" }, Backend.AnalyticsEvents.Where(e => e.name == "prestige_pressed").Select(e => e.parameters["level_number"]));
-		Assert.Equal("1", Backend.AnalyticsEvents.Single(e => e.name == "prestige_accepted").parameters["level_number"]);
+		Assert.Equal("10", Backend.AnalyticsEvents.Single(e => e.name == "prestige_accepted").parameters["level_number"]);
 	}
 
 	[Fact]

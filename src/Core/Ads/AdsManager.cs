@@ -628,6 +628,7 @@ public class AdsManager : MonoSingleton<AdsManager>
 		/// </summary>
 		private void InterstitialShowFailEvent(IronSourceError error)
 		{
+			AdEvents.SendAdShownEvent();
 			if (m_interstitialCallback != null)
 			{
 				m_interstitialCallback();

@@ -298,17 +298,15 @@ namespace Evrario.Market
         /// <summary>
         /// A null product, or a call made while another purchase is in progress, returns without
         /// calling back. A receipt product that the store has not verified also returns silently.
-        /// The callback is stored before the in-progress check, so a rejected call replaces the
-        /// callback of the purchase still running.
         /// </summary>
         public void BuyProduct(Product product, Action<Product, PurchaseResult> finishedCallback)
         {
             if (product != null)
             {
-                m_finishedCallback = finishedCallback;
-
                 if (m_purchaseInProgress == null)
                 {
+                    m_finishedCallback = finishedCallback;
+
                     if(product.requiresStoreReceipt)
                     {
                         // Only products the store reported as available can be bought. This guards

@@ -92,9 +92,7 @@ namespace Evrario.Market
 
         public bool CanShowSpecialOfferAtLocation(string location)
         {
-            // True only when a popup is already active, which is the opposite of the TryShow
-            // condition.
-            if (PopupBase.IsTherePopupActive())
+            if (!PopupBase.IsTherePopupActive())
             {
                 var activeOffer = FindValidSpecialOfferAtLocation(location);
                 return (activeOffer != null);
@@ -115,6 +113,15 @@ namespace Evrario.Market
                     var texture = (!string.IsNullOrEmpty(activeOffer.imageURL) && m_specialOfferTextures.ContainsKey(activeOffer.objectID)) ? m_specialOfferTextures[activeOffer.objectID] : null;
                     // The texture can be null when the offer has no image URL.
                     PopupBase.ShowPopup<SpecialOfferPopup>("Prefabs/Popups/SpecialOfferPopup", PopupClosed).Initialise(activeOffer, texture);
+
+                    // Record the show for the repeat, cooldown and time-since-last-offer checks
+                    var now = Date.GetEpochTimeMills();
+                    var id = activeOffer.objectID;
+                    SaveDataManager.SetInt("repeat_shown_count", id, SaveDataManager.GetInt("repeat_shown_count", id, 0) + 1);
+                    SaveDataManager.SetLong("repeat_cooldown_last_shown_time", id, now);
+                    SaveDataManager.SetInt("repeat_cooldown_boots_at_last_shown", id, SaveDataManager.GetInt(TRIGGER_TYPE_BOOT_COUNT, 0));
+                    SaveDataManager.SetInt("repeat_cooldown_sessions_at_last_shown", id, SaveDataManager.GetInt(TRIGGER_TYPE_SESSION_COUNT, 0));
+                    SaveDataManager.SetLong("last_offer_time", now);
                     return true;
                 }
             }  
@@ -212,8 +219,6 @@ namespace Evrario.Market
                                 continue;
                             }
 
-                            // The per-offer show count is read here, but nothing in this class
-                            // increments it or writes the cooldown or last-offer keys.
                             var repeatCount = SaveDataManager.GetInt("repeat_shown_count", specialOffer.objectID, 0);
 
                             // If this offer should be shown, keep going

@@ -23,8 +23,8 @@ namespace UI.Popups
 		{
 			m_yes();
 			MonoSingleton<AudioManager>.Instance.PlayOneShot (AudioClips.BUTTON_POSITIVE, 1);
-			MonoSingleton<LevelManager>.Instance.ResetLevel();
 			Dispatcher.SendEvent ("prestige_accepted", "level_number", MonoSingleton<LevelManager>.Instance.GetLevel());
+			MonoSingleton<LevelManager>.Instance.ResetLevel();
 
 			Close();
 		}
