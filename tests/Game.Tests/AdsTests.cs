@@ -135,4 +135,20 @@ public class AdsTests
 		Assert.Equal(2, calls);
 		Assert.Equal(1, IronSourceStandIn.GetInterstitialShows("interstitial_collect_kitty"));
 	}
+
+	[Fact]
+	public void PressingTheCrossPromotionBannerOrSettingsSlotOpensTheCampaign()
+	{
+		GameScene scene = Boot(() => Backend.CrossPromotions.Add(new CrossPromotionCampaign { objectID = "cp2", locations = new[] { "Banner", "Settings Popup" }, appName = "Other Game", targetURL = "https://example.com/other" }));
+		CrossPromotionBanner banner = UnityEngine.Object.FindObjectOfType<CrossPromotionBanner>();
+		banner.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		StandIn.Step();
+		Assert.Equal("https://example.com/other", Assert.Single(StandIn.OpenedURLs));
+		Assert.True(banner == null);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<CrossPromotionBanner>());
+
+		scene.SettingsButton.onClick.Invoke();
+		UnityEngine.Object.FindObjectOfType<CrossPromotionAmbient>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.Equal(2, StandIn.OpenedURLs.Count);
+	}
 }

@@ -51,6 +51,14 @@ public class CollectTests
 	}
 
 	[Fact]
+	public void TheCollectGlowIsFullTwoSecondsAfterALaunch()
+	{
+		GameScene scene = Scenes.Fresh();
+		StandIn.Steps(120);
+		Assert.Equal("CollectCrazy", scene.Kitty.GetComponentsInChildren<UI.UIAnimator>().First(a => a.name == "m_animator").GetCurrentAnim());
+	}
+
+	[Fact]
 	public void AmountsShowOneDecimalOfTheirBand()
 	{
 		Kitty kitty = Scenes.Fresh().Kitty;

@@ -48,6 +48,14 @@ public class PlayTests
 		StandIn.Steps(9);
 		Assert.True(first.transform.localScale.x > 1.1f);
 
+		// Bouncy balls: harder bounces while it runs, not compounding hit after hit.
+		Vector2 speed = ball.GetRigidBody().velocity;
+		GameplayEvents.SendPowerUpActivated(ScriptablePowerUp.Type.BOUNCY_BALLS, true);
+		ball.SendMessage("OnCollisionEnter2D", new Collision2D(first.gameObject));
+		ball.SendMessage("OnCollisionEnter2D", new Collision2D(first.gameObject));
+		Assert.Equal(speed.y * 1.5f, ball.GetRigidBody().velocity.y, 3f);
+		GameplayEvents.SendPowerUpActivated(ScriptablePowerUp.Type.BOUNCY_BALLS, false);
+
 		int levelUps = 0;
 		GameplayEvents.GenericEvent counter = () => levelUps++;
 		GameplayEvents.LevelUp += counter;
@@ -71,6 +79,20 @@ public class PlayTests
 		{
 			GameplayEvents.LevelUp -= counter;
 		}
+	}
+
+	[Fact]
+	public void APinMayStandNearTheBoardsCentre()
+	{
+		GameScene s = Scenes.Fresh();
+		Random.InitState(1);
+		bool near = false;
+		for (int i = 0; i < 20 && !near; i++)
+		{
+			s.LevelManager.NewLevel();
+			near = Pins(s).Any(p => p.transform.localPosition.magnitude < 2 * Radius(p) + 20);
+		}
+		Assert.True(near);
 	}
 
 	[Fact]

@@ -58,6 +58,12 @@ public class PlayerTests
 
 		Assert.Single(Backend.Players[0].acquisition);
 		Assert.Equal(1, AttributionEventsSent());
+
+		// Organic data later adds the organic acquisition beside it.
+		AppsFlyer.MediaSource = null;
+		Scenes.Relaunch();
+		Assert.Equal("Organic", Backend.Players[0].acquisition[1].status);
+		Assert.Equal(2, AttributionEventsSent());
 	}
 
 	[Fact]
@@ -78,6 +84,14 @@ public class PlayerTests
 			DeviceSettingsManager.Instance.Settings.RequestProductLocale("no_ads");
 			StandIn.Steps(5);
 			Assert.Equal("GB", Backend.Players[0].country);
+
+			// A push token, then the next run's country update: each keeps the other.
+			AppDelegateLoudspeaker.SendRegisteredForRemoteNotifications("token1");
+			StandIn.Steps(3);
+			Assert.Equal("GB", Backend.Players[0].country);
+			Scenes.Relaunch();
+			Assert.Equal("FR", Backend.Players[0].country);
+			Assert.Equal("token1", Backend.Players[0].pushNotificationToken);
 		}
 		finally
 		{

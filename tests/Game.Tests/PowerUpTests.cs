@@ -62,6 +62,13 @@ public class PowerUpTests
 		Assert.InRange(frames, 2, 9);
 		// Only the frame in which the ad closed counts.
 		Assert.InRange(bar.GetRemainingTime(), before - 10, before);
+
+		// An interstitial whose show fails ends the pause.
+		before = bar.GetRemainingTime();
+		StandIn.Online = false;
+		Core.Ads.AdsManager.Instance.TryToShowInterstitial("interstitial_collect_kitty");
+		StandIn.Steps(3, 10f);
+		Assert.InRange(bar.GetRemainingTime(), before - 31, before - 20);
 	}
 
 	[Fact]

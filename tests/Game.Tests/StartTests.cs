@@ -11,6 +11,7 @@ public class StartTests
 	public void PausePastOneSecondSendsTheSessionLengthAndUnderOneSecondNone()
 	{
 		Scenes.Fresh();
+		Assert.Equal(1, SaveDataManager.GetInt("session_count", 0));
 		Thread.Sleep(1100);
 		StandIn.Pause(true);
 		StandIn.Steps(2);
@@ -23,11 +24,20 @@ public class StartTests
 		Assert.True(length > 1000);
 		Assert.Equal(FalafelServer.Instance.AuthDetails.authPlayerId, session.playerID);
 
+		// A resume starts the next session's time.
+		StandIn.Pause(false);
+		Thread.Sleep(1100);
+		StandIn.Pause(true);
+		StandIn.Steps(2);
+		AnalyticsEvent second = Backend.AnalyticsEvents.Last(e => e.name == "session_length");
+		Assert.True(long.Parse(second.parameters["start_time"]) >= end);
+		Assert.InRange(long.Parse(second.parameters["session_length"]), 1001, 2000);
+
 		// A new launch paused at once (well under a second) reports no session.
 		Scenes.Relaunch();
 		StandIn.Pause(true);
 		StandIn.Steps(2);
-		Assert.Single(Backend.AnalyticsEvents, e => e.name == "session_length");
+		Assert.Equal(2, Backend.AnalyticsEvents.Count(e => e.name == "session_length"));
 	}
 
 	[Fact]

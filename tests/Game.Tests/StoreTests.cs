@@ -1,9 +1,11 @@
+using System.Linq;
 using System.Collections.Generic;
 using Core.Ads;
 using Evrario.Market;
 using GameServer;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 public class StoreTests
@@ -48,11 +50,13 @@ public class StoreTests
 		Assert.True(AdsManager.Instance.GetAdsEnabled());
 		scene.SettingsButton.onClick.Invoke();
 		StandIn.Steps(2);
-		Object.FindObjectOfType<PopupSettings>().RestorePurchasesPressed();
+		Button restore = Object.FindObjectOfType<PopupSettings>().GetComponentsInChildren<Button>().Single(b => b.name == "Restore");
+		restore.onClick.Invoke();
 		StandIn.Steps(5);
 		Assert.True(Backend.Purchases[1].restore);
 		Assert.Equal(Backend.Players[1].objectID, Backend.Purchases[1].playerID);
 		Assert.False(AdsManager.Instance.GetAdsEnabled());
+		Assert.False(restore.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -85,18 +89,18 @@ public class StoreTests
 	{
 		AdsTests.Boot();
 		StoreStandIn.Pays = true;
-		var results = new List<ProductManager.PurchaseResult>();
-		ProductManager.Instance.BuyNoAds((p, r) => results.Add(r));
-		ProductManager.Instance.BuyProduct("double_revenue", (p, r) => results.Add(r));
+		var results = new List<string>();
+		ProductManager.Instance.BuyNoAds((p, r) => results.Add("first " + r));
+		ProductManager.Instance.BuyProduct("double_revenue", (p, r) => results.Add("refused " + r));
 		StandIn.Steps(5);
 		Purchase purchase = Assert.Single(Backend.Purchases);
 		Assert.Equal("no_ads", purchase.productCode);
 
 		// Once it has finished, the next one goes through.
-		ProductManager.Instance.BuyProduct("double_revenue", (p, r) => results.Add(r));
+		ProductManager.Instance.BuyProduct("double_revenue", (p, r) => results.Add("next " + r));
 		StandIn.Steps(5);
 		Assert.Equal("double_revenue", Backend.Purchases[1].productCode);
-		Assert.Equal(new[] { ProductManager.PurchaseResult.SUCCESS, ProductManager.PurchaseResult.SUCCESS }, results);
+		Assert.Equal(new[] { "first SUCCESS", "next SUCCESS" }, results);
 	}
 
 	[Fact]
@@ -112,17 +116,16 @@ public class StoreTests
 		StandIn.Online = false;
 		Assert.False(ShowsAtLevel(scene, 10));
 		StandIn.Online = true;
+		Assert.True(SpecialOfferManager.Instance.CanShowSpecialOfferAtLocation("location_home_screen"));
 		Assert.True(ShowsAtLevel(scene, 10));
 
-		// As if shown before: it waits for a boot since, then for an hour since.
-		SaveDataManager.SetInt("repeat_shown_count", "offer1", 1);
-		SaveDataManager.SetLong("repeat_cooldown_last_shown_time", "offer1", Core.Utils.Date.GetEpochTimeMills() - 2 * 60 * 60 * 1000);
-		SaveDataManager.SetInt("repeat_cooldown_boots_at_last_shown", "offer1", SaveDataManager.GetInt("boot_count", 0));
+		// Shown once: it waits for a boot since, then for an hour since.
 		Assert.False(ShowsAtLevel(scene, 15));
 		scene = Scenes.Relaunch();
+		SaveDataManager.SetLong("repeat_cooldown_last_shown_time", "offer1", Core.Utils.Date.GetEpochTimeMills() - 2 * 60 * 60 * 1000);
 		Assert.True(ShowsAtLevel(scene, 15));
-		SaveDataManager.SetLong("repeat_cooldown_last_shown_time", "offer1", Core.Utils.Date.GetEpochTimeMills());
 		Assert.False(ShowsAtLevel(scene, 20));
+		Assert.False(SpecialOfferManager.Instance.CanShowSpecialOfferAtLocation("location_home_screen"));
 
 		StoreStandIn.Pays = true;
 		ProductManager.Instance.BuyProduct("double_revenue", null);

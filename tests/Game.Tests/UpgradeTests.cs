@@ -68,11 +68,11 @@ public class UpgradeTests
 		Earn(s, 3500);
 
 		Assert.Equal(200ul, Buy(s, T.CANNON_MOVEMENT));
+		Assert.NotEqual(0f, s.Cannons[0].GetDirection().x);
 		Assert.Equal(100ul, Buy(s, T.CANNON));
 		Assert.Equal(1, Level(T.CANNON));
 		Assert.True(s.Cannons[1].gameObject.activeSelf);
 		Assert.False(s.Cannons[2].gameObject.activeSelf);
-		Assert.NotEqual(0f, s.Cannons[0].GetDirection().x);
 		Assert.Contains(Enumerable.Range(0, 30).Select(i => Tap(s)[0].transform.position), p => p == s.Cannons[1].GetSpoutPosition());
 
 		Assert.Equal(20ul, Buy(s, T.BALL_POWER));
@@ -148,8 +148,10 @@ public class UpgradeTests
 		Assert.Equal(3, Level(T.BUMPER_WIDTH));
 		Assert.Equal(350f, Width(s.Bumpers[0]));
 
-		// The last bumper level: both bumpers show and the cell hides.
+		// The last bumper level, with exactly its price: both bumpers show and the cell hides.
+		s.Kitty.SpendAmount(s.Kitty.GetCashAmount() - 15000);
 		Assert.Equal(15000ul, Buy(s, T.BUMPER));
+		Assert.Equal(0ul, s.Kitty.GetCashAmount());
 		Assert.True(s.Bumpers[1].gameObject.activeSelf);
 		Assert.False(Cell(s, T.BUMPER).gameObject.activeSelf);
 	}
