@@ -44,14 +44,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			using (JsonDocument doc = JsonDocument.Parse(json))
-			{
-				new JsonReader().Fill(objectToOverwrite, doc.RootElement);
-			}
-		}
-
 		private static void WriteFields(Utf8JsonWriter w, object obj, int depth)
 		{
 			w.WriteStartObject();

@@ -18,20 +18,16 @@ namespace UnityEngine
 
 		public int GetInstanceID() { return m_instanceId; }
 
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return m_instanceId; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_destroyed; }
 
 		private static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 		public static bool operator ==(Object a, Object b) { return IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, true, null); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, true, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, null); }
 		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Engine.Instantiate(original, parent, instantiateInWorldSpace, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Instantiate(original, null, false, position); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent, false, position); }
 
 		/// <summary>Destroys at the end of the current frame (or of the next one when called between frames).</summary>
@@ -70,7 +66,6 @@ namespace UnityEngine
 		internal bool m_inScene;
 		private readonly RectTransform m_transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Engine.s_assetDepth == 0) { }
 
 		internal GameObject(string name, bool inScene)
@@ -139,9 +134,9 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>()
 		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
+			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -158,7 +153,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the method of that name (any access) on every component of this object.</summary>
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (Component c in m_components.ToArray())
@@ -180,11 +174,8 @@ namespace UnityEngine
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
+		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 	}
 
@@ -192,18 +183,7 @@ namespace UnityEngine
 	{
 		[SerializeField] private bool m_enabled = true;
 
-		public bool enabled
-		{
-			get { return m_enabled; }
-			set
-			{
-				if (m_enabled != value)
-				{
-					m_enabled = value;
-					Engine.RefreshComponent(this);
-				}
-			}
-		}
+		public bool enabled { get { return m_enabled; } }
 
 		public bool isActiveAndEnabled { get { return m_enabled && !m_destroyed && m_gameObject.activeInHierarchy; } }
 	}
@@ -257,14 +237,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = (ScriptableObject)Engine.Create(type);
-			Engine.Message(so, "Awake");
-			Engine.Message(so, "OnEnable");
-			return so;
-		}
 	}
 
 	public sealed class Coroutine
@@ -300,8 +272,5 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class CreateAssetMenuAttribute : Attribute
 	{
-		public string fileName { get; set; }
-		public string menuName { get; set; }
-		public int order { get; set; }
 	}
 }

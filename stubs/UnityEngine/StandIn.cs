@@ -21,8 +21,6 @@ namespace UnityEngine
 
 		/// <summary>Read by Application.internetReachability (NotReachable while false).</summary>
 		public static bool Online { get; set; } = true;
-		/// <summary>Debug.Log/LogWarning/LogError go to Console.Error while true.</summary>
-		public static bool ShowLog { get; set; }
 		/// <summary>Application.OpenURL calls, in order.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		/// <summary>AndroidJavaClass.CallStatic calls, as "Class.method(arg1,arg2)".</summary>
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public static void Step(float seconds = 1f / 60f)
 		{
 			Engine.s_frame++;
-			UnityEngine.Time.s_unscaledDeltaTime = seconds;
 			UnityEngine.Time.s_unscaledTime += seconds;
 			UnityEngine.Time.s_deltaTime = seconds * UnityEngine.Time.timeScale;
 			UnityEngine.Time.s_time += UnityEngine.Time.s_deltaTime;
@@ -194,7 +191,6 @@ namespace UnityEngine
 			Online = true;
 			SetScreen(1080, 1920);
 			Screen.orientation = ScreenOrientation.Portrait;
-			Application.targetFrameRate = -1;
 			Random.InitState(0);
 			Facebook.Unity.FB.ResetStandIn();
 			ResetStandIns();

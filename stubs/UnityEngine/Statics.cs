@@ -12,12 +12,8 @@ namespace UnityEngine
 		internal static double s_time;
 		internal static double s_unscaledTime;
 		internal static float s_deltaTime;
-		internal static float s_unscaledDeltaTime;
 
-		public static float time { get { return (float)s_time; } }
 		public static float deltaTime { get { return s_deltaTime; } }
-		public static float unscaledTime { get { return (float)s_unscaledTime; } }
-		public static int frameCount { get { return Engine.s_frame; } }
 		public static float timeScale { get; set; } = 1f;
 	}
 
@@ -35,9 +31,7 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Portrait = 1,
-		LandscapeLeft = 3,
-		LandscapeRight = 4
+		Portrait = 1
 	}
 
 	public static class Screen
@@ -48,8 +42,8 @@ namespace UnityEngine
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
+		public static bool autorotateToLandscapeLeft { set { } }
+		public static bool autorotateToLandscapeRight { set { } }
 	}
 
 	public enum RuntimePlatform
@@ -61,7 +55,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -70,7 +63,7 @@ namespace UnityEngine
 		private static string s_persistentDataPath;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static int targetFrameRate { get; set; } = -1;
+		public static int targetFrameRate { set { } }
 		public static NetworkReachability internetReachability { get { return StandIn.Online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
 
 		/// <summary>The device's browser: recorded in StandIn.OpenedURLs.</summary>
@@ -93,7 +86,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27
 	}
 
@@ -108,17 +100,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		private static void Write(string level, object message)
-		{
-			if (StandIn.ShowLog)
-			{
-				Console.Error.WriteLine("[" + level + "] " + message);
-			}
-		}
-
-		public static void Log(object message) { Write("log", message); }
-		public static void LogWarning(object message) { Write("warning", message); }
-		public static void LogError(object message) { Write("error", message); }
+		public static void Log(object message) { }
+		public static void LogError(object message) { }
 	}
 
 	/// <summary>In memory; kept across StandIn.Restart, emptied by StandIn.Reset.</summary>
@@ -129,7 +112,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
 		public static void DeleteKey(string key) { s_values.Remove(key); }
 		public static void DeleteAll() { s_values.Clear(); }
-		public static void Save() { }
 
 		public static int GetInt(string key, int defaultValue = 0) { return s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }

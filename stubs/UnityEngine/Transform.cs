@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal Vector3 m_localPosition;
 		internal Vector3 m_localScale = Vector3.one;
 
-		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
+		public Transform parent { get { return m_parent; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
 
@@ -26,7 +26,6 @@ namespace UnityEngine
 			set { m_localPosition = m_parent != null ? value - m_parent.position : value; }
 		}
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			Vector3 world = position;
@@ -60,7 +59,7 @@ namespace UnityEngine
 
 		public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; } }
 
-		/// <summary>Centred on the pivot: size = sizeDelta.</summary>
-		public Rect rect { get { return new Rect(-m_sizeDelta.x / 2f, -m_sizeDelta.y / 2f, m_sizeDelta.x, m_sizeDelta.y); } }
+		/// <summary>size = sizeDelta.</summary>
+		public Rect rect { get { return new Rect(m_sizeDelta.x, m_sizeDelta.y); } }
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UI (UnityEngine.UI) and events (UnityEngine.Events): components that
-// keep what they are set to; nothing is drawn or laid out.
+// Stand-in for the Unity engine's UI (UnityEngine.UI) and events (UnityEngine.Events): nothing is
+// drawn or laid out.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 		internal Component m_owner;
 
 		public void AddListener(UnityAction call) { m_listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
-		public void RemoveAllListeners() { m_listeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -58,10 +56,8 @@ namespace UnityEngine.UI
 
 	public class Image : Graphic
 	{
-		[SerializeField] private Sprite m_sprite;
 		[SerializeField] private float m_fillAmount = 1f;
 
-		public Sprite sprite { get { return m_sprite; } set { m_sprite = value; } }
 		public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }
 	}
 
@@ -74,19 +70,13 @@ namespace UnityEngine.UI
 
 	public class RawImage : Graphic
 	{
-		[SerializeField] private Texture m_texture;
-
-		public Texture texture { get { return m_texture; } set { m_texture = value; } }
+		public Texture texture { set { } }
 	}
 
 	[System.Serializable]
 	public struct ColorBlock
 	{
-		public Color normalColor;
-		public Color highlightedColor;
-		public Color pressedColor;
 		public Color disabledColor;
-		public float colorMultiplier;
 
 		public static ColorBlock defaultColorBlock
 		{
@@ -94,11 +84,7 @@ namespace UnityEngine.UI
 			{
 				return new ColorBlock
 				{
-					normalColor = Color.white,
-					highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-					pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
-					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-					colorMultiplier = 1f
+					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f)
 				};
 			}
 		}
@@ -110,7 +96,7 @@ namespace UnityEngine.UI
 		[SerializeField] private ColorBlock m_colors = ColorBlock.defaultColorBlock;
 
 		public bool interactable { get { return m_interactable; } set { m_interactable = value; } }
-		public ColorBlock colors { get { return m_colors; } set { m_colors = value; } }
+		public ColorBlock colors { get { return m_colors; } }
 	}
 
 	public class Button : Selectable
@@ -122,21 +108,15 @@ namespace UnityEngine.UI
 
 		[SerializeField] private ButtonClickedEvent m_onClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get { m_onClick.m_owner = this; return m_onClick; } set { m_onClick = value; } }
+		public ButtonClickedEvent onClick { get { m_onClick.m_owner = this; return m_onClick; } }
 	}
 
 	public class ScrollRect : MonoBehaviour
 	{
 		[SerializeField] private RectTransform m_content;
-		[SerializeField] private bool m_horizontal = true;
-		[SerializeField] private bool m_vertical = true;
-		private float m_horizontalNormalizedPosition;
-		private float m_verticalNormalizedPosition;
 
 		public RectTransform content { get { return m_content; } set { m_content = value; } }
-		public bool horizontal { get { return m_horizontal; } set { m_horizontal = value; } }
-		public bool vertical { get { return m_vertical; } set { m_vertical = value; } }
-		public float horizontalNormalizedPosition { get { return m_horizontalNormalizedPosition; } set { m_horizontalNormalizedPosition = Mathf.Clamp01(value); } }
-		public float verticalNormalizedPosition { get { return m_verticalNormalizedPosition; } set { m_verticalNormalizedPosition = Mathf.Clamp01(value); } }
+		public bool horizontal { set { } }
+		public float horizontalNormalizedPosition { set { } }
 	}
 }
