@@ -5,7 +5,7 @@ namespace UnityEngine.Purchasing
 	public class Product
 	{
 		public ProductDefinition definition { get; private set; }
-		public ProductMetadata metadata { get; internal set; }
+		public ProductMetadata metadata { get; private set; }
 		public bool availableToPurchase { get; internal set; }
 		/// <summary>Null until the store has sold or restored the product.</summary>
 		public string receipt { get; internal set; }

@@ -1,11 +1,10 @@
 // Stand-in for the app store (the platform store that Unity IAP talks to), in process.
-// It lists every product the game asks for as available, at price 0 unless a test sets one.
+// It lists every product the game asks for as available, at price 0.
 // A purchase is refused as unpaid, and a restore finds nothing, unless a test's own call sets
 // Pays; then a purchase issues a receipt and a non-consumable is remembered for restores.
 // Every answer arrives on a later frame. Core.Market.AppStore is the only caller in the game.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine.Purchasing
 {
@@ -16,8 +15,6 @@ namespace UnityEngine.Purchasing
 
 		// Every product the game has asked for, by id
 		private static Dictionary<string, Product> s_products = new Dictionary<string, Product>();
-		// Prices a test has set, by id
-		private static Dictionary<string, decimal> s_prices = new Dictionary<string, decimal>();
 		// Receipts of the non-consumables bought, by id, in purchase order, for restores
 		private static List<KeyValuePair<string, string>> s_ownedReceipts = new List<KeyValuePair<string, string>>();
 
@@ -27,19 +24,11 @@ namespace UnityEngine.Purchasing
 		/// Only a test's own call may set it; nothing in the game, the example or settings does.
 		/// </summary>
 		public static bool Pays { get; set; }
-
-		/// <summary>
-		/// The price the store lists for a product from the next fetch on (0 until set).
-		/// </summary>
-		public static void SetPrice(string productId, decimal price)
-		{
-			s_prices[productId] = price;
-		}
 		#endregion
 
 		#region Store
 		/// <summary>
-		/// Answers on a later frame with every product asked for, available, at its price.
+		/// Answers on a later frame with every product asked for, available, at price 0.
 		/// </summary>
 		public static void FetchProducts(IEnumerable<string> productIds, IEnumerable<string> consumableIds, Action<ProductCollection> onFetched)
 		{
@@ -59,7 +48,6 @@ namespace UnityEngine.Purchasing
 				foreach (var pair in asked)
 				{
 					var product = GetOrAddProduct(pair.Key, pair.Value);
-					product.metadata = CreateMetadata(pair.Key);
 					product.availableToPurchase = true;
 					products.Add(product);
 				}
@@ -123,7 +111,6 @@ namespace UnityEngine.Purchasing
 		{
 			Pays = false;
 			s_products.Clear();
-			s_prices.Clear();
 			s_ownedReceipts.Clear();
 		}
 
@@ -132,22 +119,20 @@ namespace UnityEngine.Purchasing
 			Product product;
 			if (!s_products.TryGetValue(productId, out product))
 			{
-				product = new Product(new ProductDefinition(productId, consumable), CreateMetadata(productId));
+				product = new Product(new ProductDefinition(productId, consumable), CreateMetadata());
 				s_products.Add(productId, product);
 			}
 			return product;
 		}
 
-		private static ProductMetadata CreateMetadata(string productId)
+		private static ProductMetadata CreateMetadata()
 		{
-			decimal price;
-			s_prices.TryGetValue(productId, out price);
-			return new ProductMetadata(price, CURRENCY_CODE, "$" + price.ToString("0.00", CultureInfo.InvariantCulture));
+			return new ProductMetadata(0m, CURRENCY_CODE, "$0.00");
 		}
 
 		private static string CreateReceipt(string productId)
 		{
-			return System.Text.Json.JsonSerializer.Serialize(new { store = STORE_NAME, productId = productId, transactionId = Guid.NewGuid().ToString() });
+			return System.Text.Json.JsonSerializer.Serialize(new { store = STORE_NAME, productId = productId });
 		}
 	}
 }
