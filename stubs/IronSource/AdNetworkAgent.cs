@@ -11,7 +11,6 @@ public class AdNetworkAgent
 {
 	internal const int ERROR_NO_ADS = 509;
 	internal const int ERROR_NO_INTERNET = 520;
-	internal const int ERROR_PLACEMENT_CAPPED = 524;
 	private const float REWARDED_RETRY_WAIT = 5f;
 
 	// A new init is a new app launch: work scheduled before it is dropped.
@@ -21,12 +20,8 @@ public class AdNetworkAgent
 	private bool m_rewardedLoading;
 	private int m_bannerRequest;
 	private bool m_bannerShowing;
-	private IronSourceBannerPosition m_bannerPosition = IronSourceBannerPosition.BOTTOM;
-	private bool m_paused;
 
 	internal bool BannerShowing { get { return m_bannerShowing; } }
-	internal IronSourceBannerPosition BannerPosition { get { return m_bannerPosition; } }
-	internal bool Paused { get { return m_paused; } }
 
 	public void init(string appKey, params string[] adUnits)
 	{
@@ -44,7 +39,6 @@ public class AdNetworkAgent
 
 	public void onApplicationPause(bool isPaused)
 	{
-		m_paused = isPaused;
 	}
 
 	#region Interstitial
@@ -55,7 +49,6 @@ public class AdNetworkAgent
 
 	public void loadInterstitial()
 	{
-		IronSourceStandIn.InterstitialLoads++;
 		Later(() =>
 		{
 			if (StandIn.Online)
@@ -72,12 +65,12 @@ public class AdNetworkAgent
 
 	public bool isInterstitialPlacementCapped(string placement)
 	{
-		return IronSourceStandIn.CappedPlacements.Contains(placement ?? "");
+		return false;
 	}
 
 	public void showInterstitial(string placement)
 	{
-		IronSourceError error = ShowError(m_interstitialReady, isInterstitialPlacementCapped(placement));
+		IronSourceError error = ShowError(m_interstitialReady);
 		if (error != null)
 		{
 			Later(() => IronSourceEvents.RaiseInterstitialAdShowFailed(error));
@@ -102,20 +95,19 @@ public class AdNetworkAgent
 
 	public bool isRewardedVideoPlacementCapped(string placement)
 	{
-		return IronSourceStandIn.CappedPlacements.Contains(placement ?? "");
+		return false;
 	}
 
 	public void showRewardedVideo(string placement)
 	{
-		IronSourceError error = ShowError(m_rewardedAvailable, isRewardedVideoPlacementCapped(placement));
+		IronSourceError error = ShowError(m_rewardedAvailable);
 		if (error != null)
 		{
 			Later(() => IronSourceEvents.RaiseRewardedVideoAdShowFailed(error));
 			return;
 		}
 		m_rewardedAvailable = false;
-		IronSourceStandIn.Count(IronSourceStandIn.RewardedShows, placement);
-		IronSourcePlacement rewardPlacement = new IronSourcePlacement(placement);
+		IronSourcePlacement rewardPlacement = new IronSourcePlacement();
 		IronSourceStandIn.RewardDelivery delivery = IronSourceStandIn.Reward;
 		Later(() => PlayRewardedVideo(rewardPlacement, delivery));
 	}
@@ -166,7 +158,6 @@ public class AdNetworkAgent
 			return;
 		}
 		m_rewardedLoading = true;
-		IronSourceStandIn.RewardedLoads++;
 		Later(() =>
 		{
 			m_rewardedLoading = false;
@@ -187,7 +178,6 @@ public class AdNetworkAgent
 	public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position)
 	{
 		IronSourceStandIn.BannerLoadTimes.Add(StandIn.Time);
-		m_bannerPosition = position;
 		int request = ++m_bannerRequest;
 		Later(() =>
 		{
@@ -220,17 +210,13 @@ public class AdNetworkAgent
 	#endregion
 
 	/// <summary>
-	/// Why a show cannot happen, or null when it can: offline first, then capping, then nothing loaded.
+	/// Why a show cannot happen, or null when it can: offline first, then nothing loaded.
 	/// </summary>
-	private IronSourceError ShowError(bool loaded, bool capped)
+	private IronSourceError ShowError(bool loaded)
 	{
 		if (!StandIn.Online)
 		{
 			return NoInternet();
-		}
-		if (capped)
-		{
-			return new IronSourceError(ERROR_PLACEMENT_CAPPED, "Placement is capped");
 		}
 		if (!loaded)
 		{

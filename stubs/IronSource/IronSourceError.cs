@@ -20,9 +20,4 @@ public class IronSourceError
 	{
 		return m_description;
 	}
-
-	public override string ToString()
-	{
-		return m_code + " : " + m_description;
-	}
 }

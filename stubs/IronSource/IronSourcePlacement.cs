@@ -2,15 +2,4 @@
 
 public class IronSourcePlacement
 {
-	private readonly string m_placementName;
-
-	public IronSourcePlacement(string placementName)
-	{
-		m_placementName = placementName;
-	}
-
-	public string getPlacementName()
-	{
-		return m_placementName;
-	}
 }

@@ -1,6 +1,5 @@
-// Controls and records of the ad network stand-in (AdNetworkAgent), for the example and tests:
-// how a rewarded video ends, whether banner loads fail, which placements are capped, and what
-// was loaded and shown.
+// Stand-in for the ad network SDK: the controls and records of its agent (AdNetworkAgent), for
+// the tests: how a rewarded video ends, whether banner loads fail, and what was loaded and shown.
 
 using System.Collections.Generic;
 
@@ -24,18 +23,9 @@ public static class IronSourceStandIn
 	public static bool FailBannerLoads;
 
 	/// <summary>
-	/// Placements (interstitial or rewarded) that are capped; none by default.
-	/// </summary>
-	public static readonly HashSet<string> CappedPlacements = new HashSet<string>();
-
-	/// <summary>
-	/// Shows that played, by placement.
+	/// Interstitial shows that played, by placement.
 	/// </summary>
 	public static readonly Dictionary<string, int> InterstitialShows = new Dictionary<string, int>();
-	public static readonly Dictionary<string, int> RewardedShows = new Dictionary<string, int>();
-
-	public static int InterstitialLoads;
-	public static int RewardedLoads;
 
 	/// <summary>
 	/// The game time (StandIn.Time) of each banner load request.
@@ -47,26 +37,10 @@ public static class IronSourceStandIn
 		get { return IronSource.Agent.BannerShowing; }
 	}
 
-	public static IronSourceBannerPosition BannerPosition
-	{
-		get { return IronSource.Agent.BannerPosition; }
-	}
-
-	public static bool Paused
-	{
-		get { return IronSource.Agent.Paused; }
-	}
-
 	public static int GetInterstitialShows(string placement)
 	{
 		int count;
 		return InterstitialShows.TryGetValue(placement ?? "", out count) ? count : 0;
-	}
-
-	public static int GetRewardedShows(string placement)
-	{
-		int count;
-		return RewardedShows.TryGetValue(placement ?? "", out count) ? count : 0;
 	}
 
 	internal static void Count(Dictionary<string, int> counts, string placement)
@@ -82,11 +56,7 @@ public static class IronSourceStandIn
 		IronSource.ResetAgent();
 		Reward = RewardDelivery.BeforeClose;
 		FailBannerLoads = false;
-		CappedPlacements.Clear();
 		InterstitialShows.Clear();
-		RewardedShows.Clear();
-		InterstitialLoads = 0;
-		RewardedLoads = 0;
 		BannerLoadTimes.Clear();
 	}
 }
