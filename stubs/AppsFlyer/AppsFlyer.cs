@@ -1,44 +1,27 @@
 // Stand-in for the AppsFlyer attribution SDK's Unity plugin. Started with the callback object's
 // name, it answers the install's conversion data (organic unless a test sets a media source and
-// campaign) to that object's didReceiveConversionData on a later frame, and records the in-app
-// events the game tracks.
-using System;
+// campaign) to that object's didReceiveConversionData on a later frame.
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
 
 public class AppsFlyer
 {
-	public class TrackedEvent
-	{
-		public string Name;
-		public Dictionary<string, string> Values;
-	}
-
 	/// <summary>The attributed media source; null means an organic install.</summary>
 	public static string MediaSource;
 	/// <summary>The attributed campaign (sent with a media source).</summary>
 	public static string Campaign;
-	/// <summary>Every event tracked with trackRichEvent, in order.</summary>
-	public static readonly List<TrackedEvent> TrackedEvents = new List<TrackedEvent>();
-	/// <summary>The dev key given to init.</summary>
-	public static string DevKey;
 
 	/// <summary>
 	/// Starts tracking; the conversion data goes to the GameObject named callbackObjectName.
 	/// </summary>
 	public static void init(string devKey, string callbackObjectName)
 	{
-		DevKey = devKey;
 		StandIn.Schedule(() => SendConversionData(callbackObjectName));
 	}
 
 	public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
 	{
-		TrackedEvent trackedEvent = new TrackedEvent();
-		trackedEvent.Name = eventName;
-		trackedEvent.Values = eventValues != null ? new Dictionary<string, string>(eventValues) : new Dictionary<string, string>();
-		TrackedEvents.Add(trackedEvent);
 	}
 
 	private static void SendConversionData(string callbackObjectName)
@@ -70,7 +53,5 @@ public class AppsFlyer
 	{
 		MediaSource = null;
 		Campaign = null;
-		DevKey = null;
-		TrackedEvents.Clear();
 	}
 }

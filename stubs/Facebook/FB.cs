@@ -1,5 +1,4 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): initialisation always succeeds, on a later frame;
-// app activations are counted.
+// Stand-in for the Facebook SDK (Facebook.Unity): initialisation always succeeds, on a later frame.
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -10,12 +9,9 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		/// <summary>How many times ActivateApp was called (kept across StandIn.Restart, cleared by StandIn.Reset).</summary>
-		public static int ActivateAppCount { get; private set; }
-
 		public static bool IsInitialized { get; private set; }
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
 			StandIn.Schedule(() =>
 			{
@@ -30,18 +26,10 @@ namespace Facebook.Unity
 			if (!IsInitialized)
 			{
 				Debug.LogError("FB.ActivateApp called before FB.Init completed");
-				return;
 			}
-			ActivateAppCount++;
 		}
 
 		/// <summary>A new app launch: the SDK starts uninitialised.</summary>
 		internal static void Relaunch() { IsInitialized = false; }
-
-		internal static void ResetStandIn()
-		{
-			IsInitialized = false;
-			ActivateAppCount = 0;
-		}
 	}
 }

@@ -192,7 +192,6 @@ namespace UnityEngine
 			SetScreen(1080, 1920);
 			Screen.orientation = ScreenOrientation.Portrait;
 			Random.InitState(0);
-			Facebook.Unity.FB.ResetStandIn();
 			ResetStandIns();
 		}
 
