@@ -133,14 +133,9 @@ namespace GameServer
 				return Error("receipt refused");
 
 			Purchase purchase = new Purchase();
-			purchase.objectID = Guid.NewGuid().ToString("N");
 			purchase.playerID = player.objectID;
 			purchase.productCode = productCode;
-			purchase.transactionId = (string)receiptObject["transactionId"];
 			purchase.restore = request["restore"] != null && (bool)request["restore"];
-			purchase.receipt = receipt;
-			purchase.localisedPrice = (string)request["localisedPrice"];
-			purchase.currencyCode = (string)request["currencyCode"];
 			Purchases.Add(purchase);
 
 			List<string> inventory = GetInventory(player);
@@ -150,10 +145,7 @@ namespace GameServer
 
 			JsonObject hit = new JsonObject
 			{
-				["objectID"] = purchase.objectID,
 				["productCode"] = purchase.productCode,
-				["transactionId"] = purchase.transactionId,
-				["restore"] = purchase.restore,
 			};
 			return ReplyOne(hit);
 		}
@@ -169,7 +161,6 @@ namespace GameServer
 				AnalyticsEvent analyticsEvent = new AnalyticsEvent();
 				analyticsEvent.name = (string)node["name"];
 				analyticsEvent.playerID = (string)node["playerID"];
-				analyticsEvent.timestamp = node["timestamp"] != null ? (long)node["timestamp"] : 0;
 				JsonArray parameters = node["parameters"] as JsonArray;
 				if (parameters != null)
 				{

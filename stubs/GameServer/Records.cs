@@ -25,7 +25,6 @@ namespace GameServer
 
 	public class Product
 	{
-		public string objectID;
 		public string code;
 		public string clientID;
 		public string name;
@@ -38,14 +37,9 @@ namespace GameServer
 
 	public class Purchase
 	{
-		public string objectID;
 		public string playerID;
 		public string productCode;
-		public string transactionId;
 		public bool restore;
-		public string receipt;
-		public string localisedPrice;
-		public string currencyCode;
 	}
 
 	public class ProductSpecialOffer
@@ -73,7 +67,6 @@ namespace GameServer
 	{
 		public string objectID;
 		public string[] locations = new string[0];
-		public string imageURL;
 		public string targetURL;
 		public string appName;
 	}
@@ -82,7 +75,6 @@ namespace GameServer
 	{
 		public string name;
 		public string playerID;
-		public long timestamp;
 		public Dictionary<string, string> parameters = new Dictionary<string, string>();
 	}
 }
