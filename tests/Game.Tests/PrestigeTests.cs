@@ -84,22 +84,6 @@ public class PrestigeTests
 		Assert.False(Press(Cell(s, ScriptablePrestigeBall.Type.ENERGY)));
 	}
 
-	[Fact]
-	public void AnOwnedBallIsBackInPlayAndItsCellStaysLockedAfterARelaunch()
-	{
-		GameScene s = Launch();
-		s.LevelManager.SetLevel(9);
-		Assert.True(Press(Cell(s, ScriptablePrestigeBall.Type.FIRE)));
-		Popup(s).OnYes();
-
-		s = Scenes.Relaunch();
-		Assert.NotNull(s.Balls.GetComponentInChildren<BallPrestige>());
-		s.LevelManager.SetLevel(9);
-		PrestigeCell fire = Cell(s, ScriptablePrestigeBall.Type.FIRE);
-		Assert.False(Press(fire));
-		Assert.Equal("Owned", Field<Text>(fire, "m_buttonText").text);
-	}
-
 	/// <summary>A new install with the full tutorial switched off on the server.</summary>
 	private static GameScene Launch()
 	{

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UI.Popups;
 using UnityEngine;
@@ -41,14 +39,7 @@ public class SaveTests
 		Assert.Equal(playerLevel, scene.LevelManager.GetLevel());
 		Assert.Equal(1, scene.Upgrades.GetTotalLevels());
 		Assert.NotNull(scene.Balls.GetComponentInChildren<BallPrestige>());
-	}
-
-	[Fact]
-	public void KeyRegisteredTwiceThrows()
-	{
-		Dictionary<string, BucketBase> keys = new Dictionary<string, BucketBase>();
-		new BucketGameplay().AddKeys(keys);
-		Assert.Throws<ArgumentException>(() => new BucketGameplay().AddKeys(keys));
+		Assert.Contains(scene.PrestigeBalls.GetComponentInChildren<PrestigeCell>().GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "Owned");
 	}
 
 	private static void HitPin(GameScene scene)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,8 +10,6 @@ public class TutorialTests
 	private static GameScene Launch(Action setup)
 	{
 		StandIn.Reset();
-		// A static of the first commit that a new app process would start false.
-		typeof(UpgradeCell).GetField("s_powerupAvailable", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		setup();
 		GameScene s = GameScene.Build();
 		StandIn.Steps(10);
