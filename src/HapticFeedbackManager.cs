@@ -28,8 +28,4 @@ public class HapticFeedbackManager : MonoSingleton<HapticFeedbackManager>
 
 	public static readonly Haptic LIGHT_IMPACT_HAPTIC = new Haptic("LIGHT_IMPACT");
 	public static readonly Haptic MEDIUM_IMPACT_HAPTIC = new Haptic("MEDIUM_IMPACT");
-
-	protected override void Init()
-	{
-	}
 }

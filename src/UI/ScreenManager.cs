@@ -10,10 +10,6 @@ namespace UI
 	{
 		private Canvas m_rootCanvas;
 
-		protected override void Init()
-		{
-		}
-
 		public void SetRootCanvas(Canvas canvas)
 		{
 			m_rootCanvas = canvas;

@@ -44,7 +44,7 @@ namespace Core.Utils
 		{
 		}
 
-		protected abstract void Init();
+		protected virtual void Init() { }
 
 		protected override void Awake()
 		{

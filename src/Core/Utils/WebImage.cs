@@ -15,10 +15,6 @@ namespace Core.Utils
 			public Texture2D texture;
 		}
 
-		protected override void Init()
-		{
-		}
-
 		/// <summary>
 		/// owner, requesterID, cacheHours and maxSize are accepted for the callers; no cache is
 		/// kept, so they change nothing.

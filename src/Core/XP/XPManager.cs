@@ -7,8 +7,5 @@ namespace Core.XP
 	/// </summary>
 	public class XPManager : MonoSingleton<XPManager>
 	{
-		protected override void Init()
-		{
-		}
 	}
 }

@@ -11,10 +11,6 @@ namespace Evrario.Market
     {
         public const string BALANCE_KEY = "bank_balance";
 
-        protected override void Init()
-        {
-        }
-
         public long GetBalance(string currency)
         {
             return SaveDataManager.GetLong(BALANCE_KEY, currency, 0L);

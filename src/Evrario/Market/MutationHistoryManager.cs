@@ -8,10 +8,6 @@ namespace Evrario.Market
     /// </summary>
     public class MutationHistoryManager : MonoSingleton<MutationHistoryManager>
     {
-        protected override void Init()
-        {
-        }
-
         public void DoBankTransaction(string currency, long amount)
         {
             var balance = MonoSingleton<BankManager>.Instance.GetBalance(currency);
