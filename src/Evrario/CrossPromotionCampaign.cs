@@ -7,9 +7,7 @@ namespace Evrario
 	[System.Serializable]
 	public class CrossPromotionCampaign
 	{
-		public string objectID;
 		public string[] locations;
-		public string imageURL;
 		public string targetURL;
 		public string appName;
 	}

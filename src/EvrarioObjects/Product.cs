@@ -10,7 +10,6 @@ namespace EvrarioObjects
 	[Serializable]
 	public class Product
 	{
-		public string objectID;
 		public string code;
 		public string clientID;
 		public string name;

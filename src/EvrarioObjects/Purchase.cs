@@ -8,9 +8,6 @@ namespace EvrarioObjects
 	[Serializable]
 	public class Purchase
 	{
-		public string objectID;
 		public string productCode;
-		public string transactionId;
-		public bool restore;
 	}
 }

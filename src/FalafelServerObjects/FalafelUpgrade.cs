@@ -31,7 +31,6 @@ namespace FalafelServerObjects
 			public UpgradeParameters parameters;
 		}
 
-		public string objectID;
 		public string clientID;
 		public UpgradeLevel[] upgradeLevels;
 	}
