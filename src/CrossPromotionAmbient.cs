@@ -5,7 +5,7 @@ using Evrario;
 
 /// <summary>
 /// A cross-promotion slot inside a screen (the settings popup): shows the campaign for its
-/// location, or hides itself when there is none. Pressing it opens the app's page.
+/// location, or hides itself when there is none.
 /// </summary>
 public class CrossPromotionAmbient : BaseBehaviour
 {
@@ -24,10 +24,5 @@ public class CrossPromotionAmbient : BaseBehaviour
 			m_appName.text = m_campaign.appName;
 		}
 		gameObject.SetActive(m_campaign != null);
-	}
-
-	public void OnPressed()
-	{
-		Application.OpenURL(m_campaign.targetURL);
 	}
 }

@@ -6,16 +6,12 @@ using Evrario;
 
 /// <summary>
 /// Cross-promotion banner for another app, offered to AdsManager as the banner that goes before
-/// the ad network's. It stays until AdsManager destroys it; pressing it opens the app's page and
-/// tells AdsManager it is done, which loads the next banner.
+/// the ad network's. It stays until AdsManager destroys it.
 /// </summary>
 public class CrossPromotionBanner : BaseBehaviour
 {
 	private static string s_location;
 	private static CrossPromotionBanner s_banner;
-
-	private CrossPromotionCampaign m_campaign;
-	private Action m_finishCallback;
 
 	public static void ConfigureCrossPromotionBannerAds(string location)
 	{
@@ -38,8 +34,6 @@ public class CrossPromotionBanner : BaseBehaviour
 		}
 		DestroyBanner();
 		s_banner = new GameObject("CrossPromotionBanner").AddComponent<CrossPromotionBanner>();
-		s_banner.m_campaign = campaign;
-		s_banner.m_finishCallback = finishCallback;
 	}
 
 	private static void DestroyBanner()
@@ -49,13 +43,5 @@ public class CrossPromotionBanner : BaseBehaviour
 			Destroy(s_banner.gameObject);
 		}
 		s_banner = null;
-	}
-
-	public void OnPressed()
-	{
-		Application.OpenURL(m_campaign.targetURL);
-		Action finishCallback = m_finishCallback;
-		DestroyBanner();
-		finishCallback();
 	}
 }

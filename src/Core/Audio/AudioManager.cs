@@ -12,8 +12,7 @@ namespace Core.Audio
 	{
 		public enum Channel
 		{
-			MUSIC,
-			EFFECTS
+			MUSIC
 		}
 
 		private const string AUDIO_ENABLED_KEY = "audio_enabled";

@@ -2,7 +2,7 @@ namespace Core.Events
 {
 	/// <summary>
 	/// Static event hub for ads. Each Send method checks for null so that raising an event with no
-	/// subscribers does nothing.
+	/// subscribers does nothing; a Send method whose event nobody listens to has no event.
 	/// </summary>
 	public static class AdEvents
 	{
@@ -54,40 +54,20 @@ namespace Core.Events
 		/// <summary>
 		/// Ads as a whole were turned on or off (off after the no-ads purchase).
 		/// </summary>
-		public static event AdAvailabilityEvent AdsAvailable;
 		public static void SendAdsAvailableEvent(bool available)
 		{
-			if (AdsAvailable != null)
-			{
-				AdsAvailable(available);
-			}
 		}
 
-		public static event AdAvailabilityEvent InterstitialAdAvailability;
 		public static void SendInterstitialAdAvailabilityEvent(bool available)
 		{
-			if (InterstitialAdAvailability != null)
-			{
-				InterstitialAdAvailability(available);
-			}
 		}
 
-		public static event AdEvent InterstitialAdShown;
 		public static void SendInterstitialAdShownEvent()
 		{
-			if (InterstitialAdShown != null)
-			{
-				InterstitialAdShown();
-			}
 		}
 
-		public static event AdEvent RewardAdShown;
 		public static void SendRewardAdShownEvent()
 		{
-			if (RewardAdShown != null)
-			{
-				RewardAdShown();
-			}
 		}
 
 		public static event AdAvailabilityEvent RewardAdAvailability;

@@ -11,8 +11,6 @@ namespace Evrario.Market
     /// </summary>
     public class SpecialOfferPopup : PopupBase
     {
-        public new const string PREFAB_NAME = "Prefabs/Popups/SpecialOfferPopup";
-
         [SerializeField]
         private RawImage m_image;
 

@@ -10,7 +10,6 @@ namespace Evrario.Utils
 		public static event Action<EvrarioObjects.Player> NewPlayer;
 		public static event Action<EvrarioObjects.Player> PlayerSwappedAccount;
 		public static event Action GameSettingsUpdated;
-		public static event Action ServerRecievedCountryCode;
 
 		public static void SendNewPlayerEvent(EvrarioObjects.Player player)
 		{
@@ -24,10 +23,11 @@ namespace Evrario.Utils
 				GameSettingsUpdated();
 		}
 
+		/// <summary>
+		/// Nothing listens for the server receiving the country code.
+		/// </summary>
 		public static void SendServerRecievedCountryCodeEvent()
 		{
-			if (ServerRecievedCountryCode != null)
-				ServerRecievedCountryCode();
 		}
 	}
 }
