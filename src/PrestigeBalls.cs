@@ -15,13 +15,6 @@ public class PrestigeBalls : BaseBehaviour
 	[SerializeField]
 	private RectTransform m_ballContainer;
 
-	protected override void Awake()
-	{
-		base.Awake();
-		// Made now so the prestige level counts a reset even when nothing has asked for it yet.
-		MonoSingleton<Prestige>.Instance.Touch();
-	}
-
 	protected override void Start()
 	{
 		base.Start();
