@@ -2,7 +2,8 @@ namespace Core.Events
 {
 	/// <summary>
 	/// Static event hub for ads. Each Send method checks for null so that raising an event with no
-	/// subscribers does nothing; a Send method whose event nobody listens to has no event.
+	/// subscribers does nothing. The Send methods for news nobody subscribes to have no event and
+	/// do nothing.
 	/// </summary>
 	public static class AdEvents
 	{
