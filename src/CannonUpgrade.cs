@@ -34,8 +34,7 @@ public class CannonUpgrade : BaseUpgrade
                     m_cannons[i].gameObject.SetActive(i < upgrade.parameters.amount);
                     m_cannons[i].SetUpgrade(m_movementUpgrade);
                 }
-                // Uses the event's level, not amount, as the count used for random picks.
-                m_activeCannons = level;
+                m_activeCannons = upgrade.parameters.amount;
                 break;
             case ScriptableUpgrade.Type.CANNON_MOVEMENT:
                 m_movementUpgrade = upgrade;

@@ -118,6 +118,8 @@ public class FTUE : MonoSingleton<FTUE>
 
         if (PlayerPrefs.GetInt(TUTORIAL_DONE_KEY, 0) == 0)
         {
+            // An earlier session's start is kept; the full tutorial sets its own when step 0 starts.
+            PlayerPrefs.SetString(TUTORIAL_START_KEY, PlayerPrefs.GetString(TUTORIAL_START_KEY, Date.GetEpochTimeMills().ToString()));
             if (m_fullTutorial)
             {
                 StartTutorial();
@@ -168,7 +170,7 @@ public class FTUE : MonoSingleton<FTUE>
     {
         FalafelGameSettings settings = FalafelGameSettingsManager.Instance.GetGameSettings();
         // Only a change to the full-tutorial flag matters; all subscriptions are dropped first
-        // because Configure adds them again.
+        // because Configure, or the line after it, adds them again.
         if (m_fullTutorial != settings.gameplaySettings.tutorialSettings.fullTutorial)
         {
             EvrarioEvents.GameSettingsUpdated -= HandleGameSettingsUpdated;
@@ -186,6 +188,7 @@ public class FTUE : MonoSingleton<FTUE>
             }
 
             Configure();
+            EvrarioEvents.GameSettingsUpdated += HandleGameSettingsUpdated;
         }
     }
 

@@ -99,6 +99,7 @@ public class Gameplay : BaseBehaviour
 		GameplayEvents.LevelUp -= NewLevel;
 		GameplayEvents.PrestigeReset -= HandlePrestigeReset;
 		Evrario.Utils.EvrarioEvents.GameSettingsUpdated -= SetClickCoolDown;
+		GameplayEvents.PrePause -= HandlePrePause;
 	}
 
 	public BallStandard CreateBall(Vector3 position)

@@ -172,6 +172,11 @@ public class UpgradeCell : BaseItemCell
 				m_costUI.text = string.Format(Core.Localisation.TextManager.Get("Gameplay.CashString"), MonoSingleton<Kitty>.Instance.GetStringAmount(m_cost));
 				m_levelText.text = string.Format(Core.Localisation.TextManager.Get($"{"Upgrades"}.{"Level"}"), level + 1);
 			}
+			else
+			{
+				// No next price: the button stays off until Reconfigure hides or redraws the cell.
+				m_buyButton.interactable = false;
+			}
 
 			if (m_upgrade.upgradeLevels.Length > level)
 			{

@@ -117,12 +117,15 @@ public class Upgrades : Core.Utils.RequestBaseBehaviour, UpgradesServer.IDelegat
             }
         }
         m_server.RequestUpgrades();
+        // Bumpers are back to level 0, so the next bumper purchase must fetch the list again.
+        GameplayEvents.UpgradePurchased -= HandleUpgradePurchased;
+        GameplayEvents.UpgradePurchased += HandleUpgradePurchased;
     }
 
     private void HandleUpgradePurchased(ScriptableUpgrade.Type type, FalafelUpgrade.UpgradeLevel upgrade, int level)
     {
         // The second bumper level makes the bumper-width upgrade available, so the list is fetched
-        // again; after that this handler unsubscribes.
+        // again; after that this handler unsubscribes until a prestige reset.
         if (type == ScriptableUpgrade.Type.BUMPER && level == 2)
         {
             GameplayEvents.UpgradePurchased -= HandleUpgradePurchased;

@@ -75,6 +75,11 @@ public class AdsTests
 		Assert.False(ads.TryToShowInterstitial("interstitial_collect_kitty", () => calls++));
 		Assert.Equal(4, calls);
 		Assert.Equal(1, IronSourceStandIn.GetInterstitialShows("interstitial_collect_kitty"));
+
+		// Time given after an end that has passed, but that no query has cleared, counts from now.
+		ads.SetFreeNoAdsTime(Core.Utils.Date.GetEpochTimeMills() - 2 * 60 * 60 * 1000);
+		ads.GiveFreeNoAdsTime(60 * 60 * 1000);
+		Assert.True(ads.DoesUserHaveFreeAdTime());
 	}
 
 	[Fact]

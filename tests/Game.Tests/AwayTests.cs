@@ -55,6 +55,13 @@ public class AwayTests
 		Away(TEN_MINUTES).OnDoublePressed();
 		StandIn.Steps(60);
 		Assert.Equal(3 * earned, scene.Kitty.GetCashAmount());
+
+		// Offline the double fails with its popup, and the amount is still collected.
+		StandIn.Online = false;
+		Away(TEN_MINUTES).OnDoublePressed();
+		StandIn.Steps(60);
+		Assert.NotNull(Object.FindObjectOfType<PopupNoConnection>());
+		Assert.Equal(4 * earned, scene.Kitty.GetCashAmount());
 	}
 
 	[Fact]

@@ -127,15 +127,19 @@ public class UpgradeTests
 			SaveDataManager.SetInt("prestige_level", 2);
 			SaveDataManager.SetInt("upgrade_level_", T.BUMPER.ToString(), 1);
 			SaveDataManager.SetInt("upgrade_level_", T.BUMPER_WIDTH.ToString(), 3);
+			SaveDataManager.SetInt("upgrade_level_", T.CANNON.ToString(), 5);
 		});
 
 		// Saved levels reach the effects at start.
 		Assert.True(s.Bumpers[0].gameObject.activeSelf);
 		Assert.False(s.Bumpers[1].gameObject.activeSelf);
 		Assert.All(s.Bumpers, b => Assert.Equal(350f, Width(b)));
+		// A cannon level past the list's end: the last level's four cannons fire.
+		Assert.All(s.Cannons, c => Assert.True(c.gameObject.activeSelf));
+		Assert.All(Enumerable.Range(0, 30).Select(i => Tap(s)[0].transform.position), p => Assert.Contains(p, s.Cannons.Select(c => c.GetSpoutPosition())));
 
 		// 25 × 3 = 75, rounded down to 70.
-		Earn(s, 15100);
+		Earn(s, 30100);
 		Assert.Equal(70ul, Buy(s, T.BALL_POWER));
 		Assert.Equal(1, Level(T.BALL_POWER));
 
@@ -148,11 +152,24 @@ public class UpgradeTests
 		Assert.Equal(3, Level(T.BUMPER_WIDTH));
 		Assert.Equal(350f, Width(s.Bumpers[0]));
 
-		// The last bumper level, with exactly its price: both bumpers show and the cell hides.
-		s.Kitty.SpendAmount(s.Kitty.GetCashAmount() - 15000);
-		Assert.Equal(15000ul, Buy(s, T.BUMPER));
-		Assert.Equal(0ul, s.Kitty.GetCashAmount());
+		// The last bumper level, pressed again before its animation ends: bought once, both bumpers
+		// show and the cell hides.
+		s.Kitty.SpendAmount(s.Kitty.GetCashAmount() - 30000);
+		for (int i = 0; i < 2; i++)
+		{
+			Button buy = Cell(s, T.BUMPER).GetComponentInChildren<Button>();
+			if (buy.interactable)
+				buy.onClick.Invoke();
+		}
+		StandIn.Steps(3);
+		Assert.Equal(15000ul, s.Kitty.GetCashAmount());
+		Assert.Equal(2, Level(T.BUMPER));
 		Assert.True(s.Bumpers[1].gameObject.activeSelf);
 		Assert.False(Cell(s, T.BUMPER).gameObject.activeSelf);
+
+		// An upgrade bought with exactly its price leaves no cash.
+		s.Kitty.SpendAmount(s.Kitty.GetCashAmount() - 300);
+		Assert.Equal(300ul, Buy(s, T.BALL_POWER));
+		Assert.Equal(0ul, s.Kitty.GetCashAmount());
 	}
 }

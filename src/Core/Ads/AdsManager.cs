@@ -544,12 +544,12 @@ public class AdsManager : MonoSingleton<AdsManager>
 		#region No Ads
 
 		/// <summary>
-		/// If an end time is already set, the added time extends it. Otherwise the count starts
+		/// If ad-free time is still running, the added time extends it. Otherwise the count starts
 		/// from now: for example, now 1,000,000 ms plus 3,600,000 gives an end of 4,600,000.
 		/// </summary>
 		public void GiveFreeNoAdsTime(long timeToAdd)
 		{
-			if (m_freeNoAdsEndTime > 0)
+			if (DoesUserHaveFreeAdTime())
 			{
 				m_freeNoAdsEndTime += timeToAdd;
 			}

@@ -263,9 +263,10 @@ namespace Evrario.Market
                                     // Every trigger must pass, and the first failure stops the
                                     // loop. An offer with no triggers never passes. An unknown
                                     // condition type, or an empty one, fails too, because the flag
-                                    // stays false.
+                                    // is cleared for each trigger.
                                     foreach (var trigger in specialOffer.triggers)
                                     {
+                                        topLevelTriggerPassed = false;
                                         if (!string.IsNullOrEmpty(trigger.conditionType))
                                         {
                                             switch (trigger.conditionType)

@@ -82,9 +82,11 @@ namespace UI.Popups
 				break;
 				case Core.Ads.AdsManager.VideoResult.FailedNoInternet:
 				ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
+				OnCollectPressed();
 				break;
 				default:
-				// Any other result, such as a skipped ad, falls back to the ordinary collect path.
+				// Any other result, such as a skipped ad, falls back to the ordinary collect path, as
+				// no internet does after its popup.
 				OnCollectPressed();
 				break;
 			}
