@@ -45,6 +45,7 @@ public class Gameplay : BaseBehaviour
 	private List<Pin> m_pins = new List<Pin>();
 	private int m_numBallsSpawn = 1;
 	private UI.Popups.PopupWhileAway m_popupWhileAway;
+	private ulong m_awayWaiting;
 	private float m_clickCoolDown;
 	private float m_clickCoolDownValue = 0.5f;
 	private float m_screenRatio;
@@ -203,7 +204,10 @@ public class Gameplay : BaseBehaviour
 		{
 			if(m_popupWhileAway == null)
 			{
-				StartCoroutine(WaitForPopup(value));
+				// A resume while the popup still waits adds to the amount it will show.
+				if(m_awayWaiting == 0)
+					StartCoroutine(WaitForPopup());
+				m_awayWaiting += value;
 			}
 			else
 			{
@@ -222,7 +226,7 @@ public class Gameplay : BaseBehaviour
     /// Waits at least one frame, then until no popup or cross-promotion interstitial is showing, so
     /// the away popup never stacks on another.
     /// </summary>
-    private IEnumerator WaitForPopup(ulong score)
+    private IEnumerator WaitForPopup()
 	{
 		yield return null;
 
@@ -232,7 +236,8 @@ public class Gameplay : BaseBehaviour
 		}
 
 		m_popupWhileAway = PopupBase.ShowPopup<UI.Popups.PopupWhileAway>("Prefabs/Popups/PopupWhileAway");
-		m_popupWhileAway.Configure(score);
+		m_popupWhileAway.Configure(m_awayWaiting);
+		m_awayWaiting = 0;
 	}
 
 	public void PinDestroyed(Pin pin)

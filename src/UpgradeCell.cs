@@ -29,14 +29,13 @@ public class UpgradeCell : BaseItemCell
 	private const string ANIM_LOCKED = "Locked";
 	private const string ANIM_PURCHASE = "Purchase";
 	/// <summary>
-	/// Static, so any cell that could afford its upgrade sets it; nothing shown here resets it to
-	/// false.
+	/// Static, so it holds every cell whose upgrade was affordable at its last Reconfigure.
 	/// </summary>
-	private static bool s_powerupAvailable = false;
+	private static readonly HashSet<UpgradeCell> s_powerupAvailable = new HashSet<UpgradeCell>();
 
 	public static bool IsPowerupAvailable()
 	{
-		return s_powerupAvailable;
+		return s_powerupAvailable.Count > 0;
 	}
 
 	protected override void Start()
@@ -53,6 +52,7 @@ public class UpgradeCell : BaseItemCell
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		s_powerupAvailable.Remove(this);
 		GameplayEvents.MoreCash -= Reconfigure;
 		GameplayEvents.UpdatedUpgrades -= Reconfigure;
 		GameplayEvents.UpgradePurchased -= HandleUpgradePurchased;
@@ -111,6 +111,7 @@ public class UpgradeCell : BaseItemCell
 		// itself.
 		if (level + 1 >= m_upgrade.upgradeLevels.Length)
 		{
+			s_powerupAvailable.Remove(this);
 			m_buyButton.interactable = false;
 			m_image.color = m_buyButton.colors.disabledColor;
 			m_costUI.text = Core.Localisation.TextManager.Get($"{"Upgrades"}.{ "FullyUpgraded"}");
@@ -129,7 +130,7 @@ public class UpgradeCell : BaseItemCell
 			bool hasEnoughCash = cash >= m_cost;
 			if (hasEnoughCash)
             {
-				s_powerupAvailable = true;
+				s_powerupAvailable.Add(this);
 				m_buyButton.interactable = true;
 				m_animator.PlayAnimation(ANIM_UPGRADE);
 				m_buttonImage.color = m_scriptableUpgrade.colour;
@@ -140,6 +141,7 @@ public class UpgradeCell : BaseItemCell
 			{
 				// Stays clickable even without enough cash so BuyUpgrade can show the "not enough
 				// cash" feedback.
+				s_powerupAvailable.Remove(this);
 				m_buyButton.interactable = true;
 				m_animator.PlayAnimation(ANIM_LOCKED);
                 m_image.color = Color.black;
