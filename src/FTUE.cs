@@ -110,9 +110,11 @@ public class FTUE : MonoSingleton<FTUE>
             m_tuts[i].SetActive(false);
         }
         // Unlocks the tabs and scrolling that a step locked; the shown panel's own tab stays locked.
-        m_upgradesButton.interactable |= !m_upgradesScrollView.content.gameObject.activeInHierarchy;
-        m_powerUpsButton.interactable |= !m_powerUpScrollView.content.gameObject.activeInHierarchy;
-        m_prestigeButton.interactable |= m_upgradesScrollView.content.gameObject.activeInHierarchy || m_powerUpScrollView.content.gameObject.activeInHierarchy;
+        bool upgradesShown = m_upgradesScrollView.content.gameObject.activeInHierarchy;
+        bool powerUpsShown = m_powerUpScrollView.content.gameObject.activeInHierarchy;
+        m_upgradesButton.interactable |= !upgradesShown;
+        m_powerUpsButton.interactable |= !powerUpsShown;
+        m_prestigeButton.interactable |= upgradesShown || powerUpsShown;
         m_upgradesScrollView.horizontal = true;
         m_powerUpScrollView.horizontal = true;
         StopAllCoroutines();
