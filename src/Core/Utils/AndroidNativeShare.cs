@@ -15,8 +15,7 @@ namespace Core.Utils {
         public static void PostUrl(string url, string message) {
             string sBackObjectName = CommonInit();
 
-            // message is never passed to the plugin.
-            s_androidCls.CallStatic("PostURL", sBackObjectName, url);
+            s_androidCls.CallStatic("PostURL", sBackObjectName, url, message);
         }
 
         public static void PostImage(string url, byte[] encJpgImage) {
