@@ -124,7 +124,7 @@ public class Upgrades : Core.Utils.RequestBaseBehaviour, UpgradesServer.IDelegat
 
     private void HandleUpgradePurchased(ScriptableUpgrade.Type type, FalafelUpgrade.UpgradeLevel upgrade, int level)
     {
-        // The second bumper level makes the bumper-width upgrade available, so the list is fetched
+        // The first bumper purchase (one-based level 2) makes the bumper-width upgrade available, so the list is fetched
         // again; after that this handler unsubscribes until a prestige reset.
         if (type == ScriptableUpgrade.Type.BUMPER && level == 2)
         {
